@@ -1,0 +1,16 @@
+using System;
+using MvvmCross.Converters;
+
+namespace FenleFen.Core.Helpers.ValueConverters
+{
+	public class SMSCodeValueConverter : MvxValueConverter<string, string>
+	{
+		protected override string Convert(string value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+		{
+			if(string.IsNullOrEmpty(value))
+				return "_";
+
+			return value;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using FenleFen.Core.Resources;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace FenleFen.Core.Models
+{	
+}

@@ -1,0 +1,9 @@
+namespace FenleFen.Core.Models
+{
+	public enum AccessModuleType
+	{
+		Unknown,
+		Dossier,
+		Agreements,
+	}
+}

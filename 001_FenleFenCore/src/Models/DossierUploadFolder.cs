@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace FenleFen.Core.Models
+{
+    /// <summary>
+    /// Upload target folder. Inherits the API status fields from ApiResult.
+    /// </summary>
+    public class DossierUploadFolder : ApiResult
+    {
+        [JsonProperty("id")]
+        public string FolderId { get; set; }
+        [JsonProperty("name")]
+        public string Name { get; set; }
+        /// <summary>
+        /// The JSON key is "parent_folders". The property name is kept as it stands.
+        /// </summary>
+        [JsonProperty("parent_folders")]
+        public List<string> PatentFolders { get; set; }
+        [JsonProperty("company_id")]
+        public int CompanyId { get; set; }
+    }
+
+    /// <summary>
+    /// A JSON array of folders plus the API status texts, which are left out when null.
+    /// </summary>
+    public class DossierUploadFolderListApiResult : List<DossierUploadFolder>, IApiResult
+    {
+        [JsonProperty("error", NullValueHandling=NullValueHandling.Ignore)]
+        public string ErrorMessage { get; set; }
+        [JsonProperty("message", NullValueHandling=NullValueHandling.Ignore)]
+        public string Message { get; set; }
+        [JsonProperty("success", NullValueHandling=NullValueHandling.Ignore)]
+        public string SuccessMessage { get; set; }
+    }
+}

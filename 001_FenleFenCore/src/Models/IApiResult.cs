@@ -1,0 +1,9 @@
+namespace FenleFen.Core.Models
+{
+	public interface IApiResult
+	{
+		string ErrorMessage { get; set; }
+		string Message { get; set; }
+		string SuccessMessage { get; set; }
+	}
+}

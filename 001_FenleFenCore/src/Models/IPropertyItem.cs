@@ -1,0 +1,8 @@
+namespace FenleFen.Core.Models
+{
+	public interface IPropertyItem
+	{
+		string Title { get; }
+		string SubTitle { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace FenleFen.Core.Services
+{
+	public interface IKeyboardService
+	{
+		void HideKeyboard();
+	}
+}

@@ -1,0 +1,33 @@
+using FenleFen.Core.Helpers;
+using Plugin.FirebasePushNotification;
+
+namespace FenleFen.Core.Services
+{
+	public class PushService 
+	{
+		/// <summary>
+		/// The preference is always stored, but Firebase registration is only changed once it has
+		/// been initialized.
+		/// </summary>
+		public void SetEnabled(bool enabled)
+		{
+			if (Settings.FirebaseInitialized)
+			{
+				if (enabled)
+				{
+					CrossFirebasePushNotification.Current.RegisterForPushNotifications();
+				}
+				else
+				{
+					CrossFirebasePushNotification.Current.UnregisterForPushNotifications();
+				}
+			}
+			Settings.RegisteredForNotifications = enabled;
+		}
+
+		public bool GetEnabled()
+		{
+			return Settings.RegisteredForNotifications;
+		}
+	}
+}

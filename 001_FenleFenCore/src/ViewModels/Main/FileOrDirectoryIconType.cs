@@ -1,0 +1,10 @@
+namespace FenleFen.Core.ViewModels.Main
+{
+	public enum FileOrDirectoryIconType
+	{
+		Document,
+		Directory,
+		WritableDirectory,
+		Image,
+	}
+}
