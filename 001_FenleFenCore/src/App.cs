@@ -33,6 +33,8 @@ namespace FenleFen.Core
         {
 		}
 
+		public static bool IsRunningInUnitTest { get; set; }
+
 		public override void Initialize()
 		{
 			// Registered with Splat before any Akavache cache is used, so its HTTP requests go
@@ -66,7 +68,7 @@ namespace FenleFen.Core
 
 			// A 410 Gone response goes to the session-expiry handler instead of throwing.
 			var respHandler = new SessionExpirationNavigationHandler ();
-			var ApiBaseUrl = Settings.ApiBaseUrl;
+			var ApiBaseUrl = Helpers.Settings.CustomEndpoint ?? Settings.ApiBaseUrl;
 			var client = new WebApiClient (ApiBaseUrl, new Dictionary<HttpStatusCode, System.Action<HttpResponseMessage>>
 			{
 				{ HttpStatusCode.Gone, respHandler.HandleSessionExpiration}

@@ -1,9 +1,8 @@
 using Acr.UserDialogs;
 using FenleFen.Core.Models;
-using FenleFen.Core.ViewModels.Login;
-using FenleFen.Core.ViewModels.Setup;
-using MvvmCross;
-using MvvmCross.Navigation;
+using FenleFen.Core.ViewModels;
+using MvvmCross.Platform;
+using MvvmCross.Core.Navigation;
 using Microsoft.AppCenter.Crashes;
 using Refit;
 using System;
@@ -325,12 +324,12 @@ namespace FenleFen.Core.Helpers
             if (IsTokenExpiredException(ex))
             {
                 await ShowError("Uw sessie is verlopen", false, "Sessie verlopen");
-                // A registered device goes back to login. Otherwise the user restarts device
+                // A registered device goes back to the PIN login. Otherwise the user restarts device
                 // setup.
                 if (Settings.DeviceIsRegistered)
-                    await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LoginViewModel>();
+                    await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<PinCodeLoginViewModel>();
                 else
-                    await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<AuthenticationViewModel>();
+                    await Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<LoginViewModel>();
                 return true;
             }
             return false;

@@ -1,4 +1,4 @@
-using MvvmCross.Commands;
+using MvvmCross.Core.ViewModels;
 namespace FenleFen.Core.Models
 {
     /// <summary>

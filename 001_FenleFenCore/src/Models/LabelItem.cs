@@ -1,5 +1,5 @@
 using System;
-using MvvmCross.Commands;
+using MvvmCross.Core.ViewModels;
 namespace FenleFen.Core.Models
 {
     /// <summary>

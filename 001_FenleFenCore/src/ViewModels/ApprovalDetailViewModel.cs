@@ -30,10 +30,10 @@ namespace FenleFen.Core.ViewModels
             this.fileService = fileService;
         }
 
-        public override string Title => LocalisedText("approval");
-        public string Approve => LocalisedText("approve");
-        public string Reject => LocalisedText("reject");
-        public string ReadDocumentFirstText => LocalisedText("readdocument");
+        public override string Title => this.LocalisedText("approval");
+        public string Approve => this.LocalisedText("approve");
+        public string Reject => this.LocalisedText("reject");
+        public string ReadDocumentFirstText => this.LocalisedText("readdocument");
 
         public Agreement Agreement
         {
@@ -47,12 +47,12 @@ namespace FenleFen.Core.ViewModels
             }
         }
 
-        public string Client => LocalisedText("client");
-        public string ID => LocalisedText("id");
-        public string Period => LocalisedText("period");
-        public string PlacedTimestamp => LocalisedText("placedtimestamp");
-        public string Comment => LocalisedText("comment");
-        public string PaymentReference => LocalisedText("paymentreference");
+        public string Client => this.LocalisedText("client");
+        public string ID => this.LocalisedText("id");
+        public string Period => this.LocalisedText("period");
+        public string PlacedTimestamp => this.LocalisedText("placedtimestamp");
+        public string Comment => this.LocalisedText("comment");
+        public string PaymentReference => this.LocalisedText("paymentreference");
 
         public OptimizedObservableCollection<LabelWithValue> Metadata { get; }
             = new OptimizedObservableCollection<LabelWithValue>();
@@ -60,14 +60,14 @@ namespace FenleFen.Core.ViewModels
         public OptimizedObservableCollection<AgreementFile> Files { get; }
             = new OptimizedObservableCollection<AgreementFile>();
 
-        public string CommentTitle => LocalisedText("comment_title");
-        public string CommentMessage => LocalisedText("comment_message");
-        public string StatusApproved => LocalisedText("status_approved");
-        public string StatusRejected => LocalisedText("status_rejected");
-        public string CommentOK => LocalisedText("comment_ok");
-        public string CommentCancel => LocalisedText("comment_cancel");
-        public string CommentRequired => LocalisedText("comment_required");
-        public string CommentRequiredReason => LocalisedText("comment_required_reason");
+        public string CommentTitle => this.LocalisedText("comment_title");
+        public string CommentMessage => this.LocalisedText("comment_message");
+        public string StatusApproved => this.LocalisedText("status_approved");
+        public string StatusRejected => this.LocalisedText("status_rejected");
+        public string CommentOK => this.LocalisedText("comment_ok");
+        public string CommentCancel => this.LocalisedText("comment_cancel");
+        public string CommentRequired => this.LocalisedText("comment_required");
+        public string CommentRequiredReason => this.LocalisedText("comment_required_reason");
 
         /// <summary>
         /// The agreement arrives as the navigation parameter. It is only displayed once ReloadData

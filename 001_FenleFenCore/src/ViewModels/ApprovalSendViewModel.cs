@@ -20,35 +20,35 @@ namespace FenleFen.Core.ViewModels
 
         public OptimizedObservableCollection<Agreement> Agreements { get; } = new OptimizedObservableCollection<Agreement>();
 
-        public override string Title => "post".LocalisedText();
+        public override string Title => this.LocalisedText("post");
 
-        public string Header => "approval".LocalisedText();
+        public string Header => this.LocalisedText("approval");
 
-        public string Introduction => "introduction".LocalisedText();
+        public string Introduction => this.LocalisedText("introduction");
 
-        public string Instruction => "instruction".LocalisedText();
+        public string Instruction => this.LocalisedText("instruction");
 
-        public string SendDocumentsButtonLabel => "send".LocalisedText();
+        public string SendDocumentsButtonLabel => this.LocalisedText("send");
 
-        public string SmsCodeRequested => "sms_code_requested".LocalisedText();
+        public string SmsCodeRequested => this.LocalisedText("sms_code_requested");
 
-        public string SmsSent => "smssent".LocalisedText();
+        public string SmsSent => this.LocalisedText("smssent");
 
-        public string SmsNotSent => "smsnotsent".LocalisedText();
+        public string SmsNotSent => this.LocalisedText("smsnotsent");
 
-        public string SentSuccessful => "numsent".LocalisedText();
+        public string SentSuccessful => this.LocalisedText("numsent");
 
-        public string SentWithError => "numsent_witherror".LocalisedText();
+        public string SentWithError => this.LocalisedText("numsent_witherror");
 
-        public string BankText => "bank_instruction".LocalisedText();
+        public string BankText => this.LocalisedText("bank_instruction");
 
-        public string Bank1 => "bank_abn_amro".LocalisedText();
+        public string Bank1 => this.LocalisedText("bank_abn_amro");
 
-        public string Bank2 => "bank_ing".LocalisedText();
+        public string Bank2 => this.LocalisedText("bank_ing");
 
-        public string Bank3 => "bank_rabobank".LocalisedText();
+        public string Bank3 => this.LocalisedText("bank_rabobank");
 
-        public string Bank4 => "bank_regiobank".LocalisedText();
+        public string Bank4 => this.LocalisedText("bank_regiobank");
 
         /// <summary>
         /// The format string is expected to take the count as placeholder {0}; Agreements is filled
@@ -99,7 +99,7 @@ namespace FenleFen.Core.ViewModels
         /// True when at least one agreement going out for approval, meaning any not still in
         /// Request status, has the credit-report type name.
         /// </summary>
-        public bool ContainsCreditReport => Collection?.Agreements?.FirstOrDefault(a => a.ApprovalStatus != ApprovalStatus.Request && a.Typename == "Kredietrapportage") != null;
+        public bool ContainsCreditReport => Collection?.Agreements?.FirstOrDefault(a => a.ApprovalStatus != AgreementStatus.Unknown && a.Typename == "Kredietrapportage") != null;
 
         public ApprovalSendViewModel(IAgreementService agreementService)
         {
@@ -113,7 +113,7 @@ namespace FenleFen.Core.ViewModels
         public async Task Init()
         {
             Collection = await agreementService.GetAgreementsLocalAsync();
-            Agreements.ReplaceWith(Collection.Agreements.Where(a => a.ApprovalStatus != ApprovalStatus.Request));
+            Agreements.ReplaceWith(Collection.Agreements.Where(a => a.ApprovalStatus != AgreementStatus.Unknown));
             RaisePropertyChanged(() => IntroductionText);
             // For example, the method "sms" gives the label "SMS-code", and no method gives
             // "PIN-code".

@@ -73,7 +73,7 @@ namespace FenleFen.Core.ViewModels
         /// <summary>
         /// Sending is allowed once at least one agreement has an approval status other than None.
         /// </summary>
-        public MvxCommand GoToSendCommand => goToSendCommand ?? (goToSendCommand = new MvxCommand(goToSend, () => Agreements.Any(a => a.ApprovalStatus != ApprovalStatus.None)));
+        public MvxCommand GoToSendCommand => goToSendCommand ?? (goToSendCommand = new MvxCommand(goToSend, () => Agreements.Any(a => a.ApprovalStatus != AgreementStatus.Unknown)));
 
         public Action CanExecuteSendAction { get; set; }
 

@@ -12,9 +12,9 @@ namespace FenleFen.Core.ViewModels
     {
         private IClientService clientService;
 
-        public string Contact => "contact".LocalisedText();
+        public string Contact => this.LocalisedText("contact");
 
-        public string OpenInMaps => "openmap".LocalisedText();
+        public string OpenInMaps => this.LocalisedText("openmap");
 
         /// <summary>
         /// Shows the sub-office name once loaded and the generic contact text until then; the

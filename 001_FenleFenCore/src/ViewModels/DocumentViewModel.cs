@@ -7,7 +7,7 @@ using FenleFen.Core.Api.Services;
 using FenleFen.Core.File;
 using FenleFen.Core.Helpers;
 using FenleFen.Core.Models;
-using FenleFen.Core.Models.Dossier;
+using static FenleFen.Core.Models.Dossier;
 using Fusillade;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;

@@ -140,7 +140,7 @@ namespace FenleFen.Core.ViewModels
                     // IsLoading is cleared in both the error and the completion callbacks, so a
                     // failed load does not leave the loading state on.
                     IsLoading = false;
-                    HandleException(ex, Severity.Minor, message: DossierError);
+                    HandleException(ex, Severity.Minor, overrideMessage: DossierError);
                 }, () =>
                 {
                     IsLoading = false;

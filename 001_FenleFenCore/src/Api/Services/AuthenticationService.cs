@@ -1,7 +1,6 @@
 using Akavache;
 using FenleFen.Core.Api.Clients;
 using FenleFen.Core.Api.Exceptions;
-using FenleFen.Core.Api.Interfaces;
 using FenleFen.Core.HttpExtensions;
 using FenleFen.Core.Models;
 using Fusillade;

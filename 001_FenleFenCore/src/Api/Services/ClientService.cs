@@ -1,6 +1,5 @@
 using Akavache;
 using FenleFen.Core.Api.Clients;
-using FenleFen.Core.Api.Interfaces;
 using FenleFen.Core.Messages;
 using FenleFen.Core.Models;
 using Fusillade;

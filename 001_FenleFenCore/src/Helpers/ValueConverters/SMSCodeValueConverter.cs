@@ -1,5 +1,5 @@
 using System;
-using MvvmCross.Converters;
+using MvvmCross.Platform.Converters;
 
 namespace FenleFen.Core.Helpers.ValueConverters
 {
