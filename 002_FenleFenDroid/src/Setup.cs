@@ -1,4 +1,4 @@
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Binding.Bindings.Target.Construction;
 using MvvmCross.Droid.Support.V7.AppCompat;
 
@@ -36,7 +36,10 @@ namespace FenleFen.Droid
             // Initialize Services
             Mvx.IoCProvider.RegisterType<IKeyboardService, AndroidKeyboardService>();
             Mvx.IoCProvider.RegisterType<IPdfService, AndroidPdfService>();
-            Mvx.IoCProvider.RegisterType<IFileService, AndroidFileService>();
+            Mvx.IoCProvider.RegisterType<Core.Services.IFileService, AndroidFileService>();
+            Mvx.IoCProvider.RegisterType<Core.File.IFileViewer, AndroidFileService>();
+            Mvx.IoCProvider.RegisterType<Core.Api.Services.IDeviceInfo, AndroidDeviceInfo>();
+            Mvx.IoCProvider.RegisterType<IMapsService, AndroidMapsService>();
             // Factory registration, so each resolve builds a new brand service already initialized
             // with the application context.
             Mvx.IoCProvider.RegisterType<IBrandService>(() =>

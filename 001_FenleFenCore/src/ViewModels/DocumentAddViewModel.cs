@@ -320,7 +320,7 @@ namespace FenleFen.Core.ViewModels
                 if (optionSelected == "pdf")
                 {
                     //Convert Image to Pdf
-                    var pdfService = Mvx.Resolve<IPdfService>();
+                    var pdfService = Mvx.Resolve<Services.IPdfService>();
                     // The image is written to a PDF file first and then read back, because the
                     // upload takes bytes.
                     var pdfSavePath = await pdfService.SaveImageAsPdf(imageBytes, filenameWithExtension);

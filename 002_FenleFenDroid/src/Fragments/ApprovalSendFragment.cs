@@ -3,7 +3,6 @@ using Android.Runtime;
 using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using FenleFen.Core.ViewModels;
-using FenleFen.Droid.Adapters;
 using FenleFen.Droid.Helpers;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Core.ViewModels;

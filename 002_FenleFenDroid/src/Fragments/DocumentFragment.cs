@@ -1,6 +1,5 @@
 using Android.Runtime;
 using FenleFen.Core.ViewModels;
-using FenleFen.Droid.Adapters;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Views.Attributes;
 

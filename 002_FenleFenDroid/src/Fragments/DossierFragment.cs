@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Runtime;
 using FenleFen.Core.ViewModels;
-using FenleFen.Droid.Adapters;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Droid.Views.Attributes;
 using System.Linq;
@@ -58,13 +57,13 @@ namespace FenleFen.Droid.Fragments {
 		/// </summary>
 		public bool OnMenuItemClick(IMenuItem item) {
             if (item == sort_docdate_asc)
-                DossierViewModel.SortingMode = DossierSortOrder.ModifiedOldestFirst;
+                DossierViewModel.SortingMode = DossierSortOrder.docdate_asc;
             if (item == sort_docdate_desc)
-                DossierViewModel.SortingMode = DossierSortOrder.ModifiedNewestFirst;
+                DossierViewModel.SortingMode = DossierSortOrder.docdate_desc;
             if (item == sort_docname_asc)
-                DossierViewModel.SortingMode = DossierSortOrder.DescriptionAscending;
+                DossierViewModel.SortingMode = DossierSortOrder.docname_asc;
             if (item == sort_docname_desc)
-                DossierViewModel.SortingMode = DossierSortOrder.DescriptionDescernding;
+                DossierViewModel.SortingMode = DossierSortOrder.docname_desc;
 
             ViewModel.ReloadData();
 

@@ -1,6 +1,5 @@
 using Android.Runtime;
 using FenleFen.Core.ViewModels;
-using FenleFen.Droid.Adapters;
 using MvvmCross.Binding.Droid.BindingContext;
 using MvvmCross.Droid.Views.Attributes;
 namespace FenleFen.Droid.Fragments

@@ -1,7 +1,6 @@
 using MvvmCross.Droid.Views.Attributes;
 using Android.Runtime;
 using FenleFen.Core.ViewModels;
-using FenleFen.Droid.Adapters;
 
 namespace FenleFen.Droid.Fragments
 {

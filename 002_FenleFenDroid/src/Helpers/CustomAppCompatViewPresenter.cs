@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using MvvmCross.Platforms.Android.Presenters.Attributes;
+using MvvmCross.Droid.Views.Attributes;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using MvvmCross.ViewModels;
 

@@ -5,7 +5,7 @@ using FenleFen.Core.Services;
 using System.IO;
 using System.Threading.Tasks;
 using Android.Graphics;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Platforms.Android;
 using Xamarin.Essentials;
 using FenleFen.Droid.Helpers;
@@ -21,7 +21,7 @@ namespace FenleFen.Droid.Services
     /// <summary>
     /// Android file handling: opens downloaded documents in other apps and resizes images.
     /// </summary>
-    public class AndroidFileService : BaseFileService
+    public class AndroidFileService : BaseFileService, Core.File.IFileViewer
     {
         private readonly IBrandService _brandService;
         public AndroidFileService(IBrandService brandService)
@@ -116,6 +116,22 @@ namespace FenleFen.Droid.Services
         /// <summary>
         /// Scales to the given width, keeps the aspect ratio and always writes PNG.
         /// </summary>
+        /// <summary>
+        /// Offers the stored files to the apps that can receive them.
+        /// </summary>
+        public override void ShareFiles(System.Collections.Generic.List<string> urls)
+        {
+            var context = Android.App.Application.Context;
+            var uris = new System.Collections.Generic.List<Android.OS.IParcelable>();
+            foreach (var path in urls)
+                uris.Add(FileProvider.GetUriForFile(context, context.ApplicationContext.PackageName + ".fileprovider", new Java.IO.File(path)));
+            var intent = new Intent(Intent.ActionSendMultiple);
+            intent.SetType("*/*");
+            intent.PutParcelableArrayListExtra(Intent.ExtraStream, uris);
+            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
+            Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(Intent.CreateChooser(intent, "Delen"));
+        }
+
         public override async Task<Result<byte[]>> ResizeImage(byte[] image, int width)
         {
             if (image == null)

@@ -1,7 +1,7 @@
 using Android.Views;
 using Android.Views.InputMethods;
 using FenleFen.Core.Services;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Platforms.Android;
 using Xamarin.Essentials;
 

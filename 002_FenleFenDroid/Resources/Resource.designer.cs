@@ -1,0 +1,133 @@
+// Generated the way aapt writes it for a Xamarin.Android project: one const per resource.
+namespace FenleFen.Droid
+{
+	public partial class Resource
+	{
+		public partial class Attribute
+		{
+			public const int colorPrimary = 2130771968;
+		}
+		public partial class Color
+		{
+			public const int orange_button = 2131034112;
+			public const int primary = 2131034113;
+		}
+		public partial class Id
+		{
+			public const int ApprovalSend = 2131361792;
+			public const int btnDecouple = 2131361793;
+			public const int btnLogin = 2131361794;
+			public const int btnSave = 2131361795;
+			public const int Content = 2131361796;
+			public const int content_frame = 2131361934;
+			public const int DocumentAdd = 2131361797;
+			public const int drawer_layout = 2131361798;
+			public const int left_drawer = 2131361799;
+			public const int menu_aproval = 2131361800;
+			public const int menu_contact = 2131361801;
+			public const int menu_dashboard = 2131361802;
+			public const int menu_dossier = 2131361803;
+			public const int menu_news = 2131361804;
+			public const int menu_signout = 2131361805;
+			public const int nav_view = 2131361806;
+			public const int toolbar = 2131361807;
+			public const int txtForgot = 2131361808;
+			public const int txtIntro = 2131361809;
+			public const int txtMinLength = 2131361810;
+			public const int txtPassword = 2131361811;
+			public const int txtPin = 2131361812;
+			public const int txtSms = 2131361813;
+			public const int txtSmsIntro = 2131361814;
+			public const int txtUsername = 2131361815;
+		}
+		public partial class Layout
+		{
+			public const int activity_main = 2131492864;
+			public const int fragment_approval = 2131492865;
+			public const int fragment_approval_annual = 2131492866;
+			public const int fragment_approval_comment = 2131492867;
+			public const int fragment_approval_detail = 2131492868;
+			public const int fragment_approval_send = 2131492869;
+			public const int fragment_clients = 2131492870;
+			public const int fragment_contact = 2131492871;
+			public const int fragment_dashboard = 2131492872;
+			public const int fragment_document = 2131492873;
+			public const int fragment_document_add = 2131492874;
+			public const int fragment_dossier = 2131492875;
+			public const int fragment_login = 2131492876;
+			public const int fragment_menu = 2131492877;
+			public const int fragment_news = 2131492878;
+			public const int fragment_news_detail = 2131492879;
+			public const int fragment_pincode_add = 2131492880;
+			public const int fragment_pincode_login = 2131492881;
+			public const int fragment_txtviewer = 2131492882;
+			public const int LoginActivity = 2131492883;
+		}
+		public partial class Menu
+		{
+			public const int menu_approval = 2131558400;
+			public const int menu_dossier = 2131558401;
+		}
+		public partial class Mipmap
+		{
+			public const int icon = 2131623936;
+		}
+		public partial class String
+		{
+			public const int app_name = 2131755008;
+			public const int menu_close = 2131755009;
+			public const int menu_open = 2131755010;
+		}
+		public partial class Style
+		{
+			public const int AppTheme_Almedor_default = 2131820544;
+			public const int AppTheme_Alvoto_Default = 2131820545;
+			public const int AppTheme_Belviren_default = 2131820546;
+			public const int AppTheme_Bg_Default = 2131820547;
+			public const int AppTheme_Bol_Bol = 2131820548;
+			public const int AppTheme_Bradevia_Default = 2131820549;
+			public const int AppTheme_Calnevia_Default = 2131820550;
+			public const int AppTheme_Contour_default = 2131820551;
+			public const int AppTheme_Dordavia_Default = 2131820552;
+			public const int AppTheme_Evteren_Default = 2131820553;
+			public const int AppTheme_FenleFen_Default = 2131820554;
+			public const int AppTheme_FenleFen_Default2 = 2131820555;
+			public const int AppTheme_FenleFen_Test_Default = 2131820556;
+			public const int AppTheme_FenraTec_Fenratec = 2131820557;
+			public const int AppTheme_Fenvania_Default = 2131820558;
+			public const int AppTheme_FenvoZo_Fenvozo = 2131820559;
+			public const int AppTheme_Garbenor_Garbenor = 2131820560;
+			public const int AppTheme_Garvitec_Garvitec = 2131820561;
+			public const int AppTheme_Ixberix_Ixberix = 2131820562;
+			public const int AppTheme_JalvaNor_Default = 2131820563;
+			public const int AppTheme_LORVENEX_Default = 2131820564;
+			public const int AppTheme_MelnoLio_Default = 2131820565;
+			public const int AppTheme_Mirora_Default = 2131820566;
+			public const int AppTheme_Norsalor_Default = 2131820567;
+			public const int AppTheme_Norsarix_Default = 2131820568;
+			public const int AppTheme_Nortatia_Default = 2131820569;
+			public const int AppTheme_Pelvaza_default = 2131820570;
+			public const int AppTheme_Prilator_Default = 2131820571;
+			public const int AppTheme_Quanetro_Quanetro = 2131820572;
+			public const int AppTheme_Quavitix_Default = 2131820573;
+			public const int AppTheme_Ralnevia_Ralnevia = 2131820574;
+			public const int AppTheme_Raltetor_Default = 2131820575;
+			public const int AppTheme_Scope_Default = 2131820576;
+			public const int AppTheme_Selrelix_Selrelix = 2131820577;
+			public const int AppTheme_Sylalia_Sylalia = 2131820578;
+			public const int AppTheme_Talbetia_Default = 2131820579;
+			public const int AppTheme_Teltetro_Default = 2131820580;
+			public const int AppTheme_Torbetra_Default = 2131820581;
+			public const int AppTheme_Wea_Default = 2131820582;
+			public const int AppTheme_Welrorix_Default = 2131820583;
+			public const int AppTheme_Zalnovo_Default = 2131820584;
+			public const int AppTheme_Zalrezo_Default = 2131820585;
+			public const int AppTheme_Zenvelio_Default = 2131820586;
+			public const int MyAppTheme = 2131820587;
+		}
+		public partial class Xml
+		{
+			public const int file_paths = 2131951616;
+		}
+	}
+}

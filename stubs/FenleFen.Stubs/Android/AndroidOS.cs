@@ -1,0 +1,392 @@
+// Stand-in for Android.OS, Android.Net, Android.Util, Android.Text and Android.Webkit: bundles, the build info, the main-thread handler, URIs, logging, metrics and the MIME type table.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FenleFen.Stubs;
+
+namespace Android.OS
+{
+	public interface IParcelable : Android.Runtime.IJavaObject
+	{
+	}
+
+	public interface IBinder : Android.Runtime.IJavaObject
+	{
+	}
+
+	/// <summary>A window's token.</summary>
+	public class Binder : Java.Lang.Object, IBinder
+	{
+	}
+
+	/// <summary>Key/value state passed between screens.</summary>
+	public class Bundle : Java.Lang.Object, IParcelable
+	{
+		readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public Bundle()
+		{
+		}
+
+		public Bundle(Bundle other)
+		{
+			PutAll(other);
+		}
+
+		public int Size() => values.Count;
+		public bool IsEmpty => values.Count == 0;
+		public ICollection<string> KeySet() => values.Keys.ToList();
+		public bool ContainsKey(string key) => values.ContainsKey(key);
+		public void Remove(string key) => values.Remove(key);
+		public void Clear() => values.Clear();
+
+		public void PutAll(Bundle other)
+		{
+			if (other != null)
+				foreach (var kv in other.values)
+					values[kv.Key] = kv.Value;
+		}
+
+		public void PutString(string key, string value) => values[key] = value;
+		public void PutInt(string key, int value) => values[key] = value;
+		public void PutLong(string key, long value) => values[key] = value;
+		public void PutBoolean(string key, bool value) => values[key] = value;
+		public void PutParcelable(string key, IParcelable value) => values[key] = value;
+		public void PutBundle(string key, Bundle value) => values[key] = value;
+
+		public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
+		public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+		public long GetLong(string key, long defaultValue = 0) => values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
+		public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
+		public Bundle GetBundle(string key) => values.TryGetValue(key, out var v) ? v as Bundle : null;
+		public IParcelable GetParcelable(string key) => values.TryGetValue(key, out var v) ? v as IParcelable : null;
+
+		internal object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
+		internal void Put(string key, object value) => values[key] = value;
+	}
+
+	public enum BuildVersionCodes
+	{
+		Lollipop = 21,
+		LollipopMr1 = 22,
+		M = 23,
+		N = 24,
+		NMr1 = 25,
+		O = 26,
+		OMr1 = 27,
+		P = 28,
+		Q = 29,
+		R = 30
+	}
+
+	public static class Build
+	{
+		/// <summary>The stand-in device reports itself as the SDK's emulator.</summary>
+		public static string Manufacturer => "Google";
+		public static string Model => "Android SDK built for x86_64";
+
+		public static class VERSION
+		{
+			/// <summary>The stand-in device runs Android 10.</summary>
+			public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
+			public static string Release => "10";
+		}
+	}
+
+	public static class Environment
+	{
+		public static string DirectoryDownloads => "Download";
+		public static string DirectoryPictures => "Pictures";
+		public static string DirectoryDocuments => "Documents";
+	}
+
+	/// <summary>The device's main thread loop (Device.MainThread).</summary>
+	public class Looper : Java.Lang.Object
+	{
+		public static Looper MainLooper { get; } = new Looper();
+		public static Looper MyLooper() => Device.MainThread.Thread == null || Device.MainThread.IsMainThread ? MainLooper : null;
+	}
+
+	/// <summary>Posts work to the device's main thread.</summary>
+	public class Handler : Java.Lang.Object
+	{
+		public Handler()
+		{
+		}
+
+		public Handler(Looper looper)
+		{
+		}
+
+		public bool Post(Action action)
+		{
+			Device.MainThread.Post(action);
+			return true;
+		}
+
+		public bool PostDelayed(Action action, long delayMillis)
+		{
+			System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => Device.MainThread.Post(action));
+			return true;
+		}
+	}
+}
+
+namespace Android.Net
+{
+	/// <summary>A URI as Android passes it between apps (file://, content://, http://, geo:, tel:, mailto:).</summary>
+	public class Uri : Java.Lang.Object, Android.OS.IParcelable
+	{
+		readonly string text;
+
+		Uri(string text)
+		{
+			this.text = text;
+		}
+
+		public static Uri Parse(string uriString) => new Uri(uriString ?? "");
+
+		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
+
+		/// <summary>Percent-encodes all but letters, digits and _-!.~'()*.</summary>
+		public static string Encode(string s)
+		{
+			if (s == null)
+				return null;
+			var sb = new System.Text.StringBuilder();
+			foreach (var b in System.Text.Encoding.UTF8.GetBytes(s))
+			{
+				if (b < 128 && (char.IsLetterOrDigit((char)b) || "_-!.~'()*".IndexOf((char)b) >= 0))
+					sb.Append((char)b);
+				else
+					sb.Append('%').Append(b.ToString("X2"));
+			}
+			return sb.ToString();
+		}
+
+		public string Scheme
+		{
+			get
+			{
+				var colon = text.IndexOf(':');
+				var slash = text.IndexOf('/');
+				return colon > 0 && (slash < 0 || colon < slash) ? text.Substring(0, colon) : null;
+			}
+		}
+
+		/// <summary>The part after the scheme (and authority, for hierarchical URIs), unescaped.</summary>
+		public string Path
+		{
+			get
+			{
+				if (Scheme == null)
+					return text;
+				var rest = text.Substring(Scheme.Length + 1);
+				if (rest.StartsWith("//"))
+				{
+					var slash = rest.IndexOf('/', 2);
+					rest = slash < 0 ? "" : rest.Substring(slash);
+				}
+				var cut = rest.IndexOfAny(new[] { '?', '#' });
+				return System.Uri.UnescapeDataString(cut < 0 ? rest : rest.Substring(0, cut));
+			}
+		}
+
+		public string Authority
+		{
+			get
+			{
+				if (Scheme == null || !text.Substring(Scheme.Length + 1).StartsWith("//"))
+					return null;
+				var rest = text.Substring(Scheme.Length + 3);
+				var slash = rest.IndexOf('/');
+				return slash < 0 ? rest : rest.Substring(0, slash);
+			}
+		}
+
+		public string LastPathSegment => Path.TrimEnd('/').Split('/').LastOrDefault();
+
+		public override string ToString() => text;
+		public override bool Equals(object obj) => obj is Uri other && other.text == text;
+		public override int GetHashCode() => text.GetHashCode();
+	}
+}
+
+namespace Android.Util
+{
+	/// <summary>The attributes an element of a layout file was written with.</summary>
+	public interface IAttributeSet
+	{
+		int AttributeCount { get; }
+		string GetAttributeName(int index);
+		string GetAttributeValue(int index);
+
+		/// <summary>The value of the attribute with this local name; namespace is a prefix ("android", "local"), a schema URI, or null for any.</summary>
+		string GetAttributeValue(string namespaceName, string name);
+	}
+
+	/// <summary>Holds a resolved resource value (a colour as ARGB in Data).</summary>
+	public class TypedValue : Java.Lang.Object
+	{
+		public int Data { get; set; }
+		public string String { get; set; }
+	}
+
+	public class DisplayMetrics : Java.Lang.Object
+	{
+		public float Density { get; set; }
+		public int WidthPixels { get; set; }
+		public int HeightPixels { get; set; }
+
+		/// <summary>The stand-in device's screen (without the navigation bar): 1080 x 2148 px at 420 dpi.</summary>
+		internal static DisplayMetrics ForDevice(bool withNavigationBar)
+		{
+			return new DisplayMetrics { Density = 2.625f, WidthPixels = 1080, HeightPixels = withNavigationBar ? 2280 : 2148 };
+		}
+
+		internal void CopyFrom(DisplayMetrics other)
+		{
+			Density = other.Density;
+			WidthPixels = other.WidthPixels;
+			HeightPixels = other.HeightPixels;
+		}
+	}
+
+	/// <summary>The device log (logcat); not shown on the screen.</summary>
+	public static class Log
+	{
+		public static int Info(string tag, string msg)
+		{
+			System.Diagnostics.Debug.WriteLine("I/" + tag + ": " + msg);
+			return 0;
+		}
+	}
+}
+
+namespace Android.Text
+{
+	public interface IEditable : Java.Lang.ICharSequence
+	{
+	}
+
+	/// <summary>The text of an edit field after a change.</summary>
+	internal class Editable : Java.Lang.Object, IEditable
+	{
+		readonly string text;
+
+		public Editable(string text)
+		{
+			this.text = text ?? "";
+		}
+
+		public int Length() => text.Length;
+		public override string ToString() => text;
+	}
+
+	public class TextChangedEventArgs : EventArgs
+	{
+		public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
+		{
+			Text = text;
+			Start = start;
+			BeforeCount = beforeCount;
+			AfterCount = afterCount;
+		}
+
+		public IEnumerable<char> Text { get; }
+		public int Start { get; }
+		public int BeforeCount { get; }
+		public int AfterCount { get; }
+	}
+
+	public class AfterTextChangedEventArgs : EventArgs
+	{
+		public AfterTextChangedEventArgs(IEditable editable)
+		{
+			Editable = editable;
+		}
+
+		public IEditable Editable { get; }
+	}
+}
+
+namespace Android.Webkit
+{
+	/// <summary>The device's table of file extensions and MIME types.</summary>
+	public class MimeTypeMap : Java.Lang.Object
+	{
+		static readonly string[,] Table =
+		{
+			{ "pdf", "application/pdf" },
+			{ "txt", "text/plain" },
+			{ "csv", "text/csv" },
+			{ "htm", "text/html" },
+			{ "html", "text/html" },
+			{ "xml", "text/xml" },
+			{ "json", "application/json" },
+			{ "rtf", "application/rtf" },
+			{ "jpg", "image/jpeg" },
+			{ "jpeg", "image/jpeg" },
+			{ "png", "image/png" },
+			{ "gif", "image/gif" },
+			{ "bmp", "image/bmp" },
+			{ "webp", "image/webp" },
+			{ "tif", "image/tiff" },
+			{ "tiff", "image/tiff" },
+			{ "heic", "image/heic" },
+			{ "svg", "image/svg+xml" },
+			{ "doc", "application/msword" },
+			{ "docx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document" },
+			{ "xls", "application/vnd.ms-excel" },
+			{ "xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" },
+			{ "ppt", "application/vnd.ms-powerpoint" },
+			{ "pptx", "application/vnd.openxmlformats-officedocument.presentationml.presentation" },
+			{ "odt", "application/vnd.oasis.opendocument.text" },
+			{ "ods", "application/vnd.oasis.opendocument.spreadsheet" },
+			{ "zip", "application/zip" },
+			{ "eml", "message/rfc822" },
+			{ "msg", "application/vnd.ms-outlook" },
+			{ "mp3", "audio/mpeg" },
+			{ "wav", "audio/x-wav" },
+			{ "mp4", "video/mp4" },
+			{ "mov", "video/quicktime" }
+		};
+
+		public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
+
+		public bool HasExtension(string extension) => GetMimeTypeFromExtension(extension) != null;
+
+		public bool HasMimeType(string mimeType) => GetExtensionFromMimeType(mimeType) != null;
+
+		public string GetMimeTypeFromExtension(string extension)
+		{
+			if (string.IsNullOrEmpty(extension))
+				return null;
+			for (int i = 0; i < Table.GetLength(0); i++)
+				if (Table[i, 0] == extension.ToLowerInvariant())
+					return Table[i, 1];
+			return null;
+		}
+
+		public string GetExtensionFromMimeType(string mimeType)
+		{
+			if (string.IsNullOrEmpty(mimeType))
+				return null;
+			for (int i = 0; i < Table.GetLength(0); i++)
+				if (Table[i, 1] == mimeType.ToLowerInvariant())
+					return Table[i, 0];
+			return null;
+		}
+
+		public static string GetFileExtensionFromUrl(string url)
+		{
+			if (string.IsNullOrEmpty(url))
+				return "";
+			var cut = url.IndexOfAny(new[] { '?', '#' });
+			var path = cut < 0 ? url : url.Substring(0, cut);
+			var name = path.Substring(path.LastIndexOf('/') + 1);
+			var dot = name.LastIndexOf('.');
+			return dot < 0 ? "" : name.Substring(dot + 1);
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using DeviceRunner;
+using PortalServer;
+using Xunit;
+
+namespace FenleFen.Tests
+{
+	/// <summary>The app on the device runner, pointed at the portal stand-in on a free 127.0.0.1 port, on a fresh phone.</summary>
+	public abstract class AppTest : IDisposable
+	{
+		protected readonly Portal Portal = Portal.Start(0);
+		protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "fenlefen-phone-" + Guid.NewGuid());
+		protected Phone Phone;
+
+		protected string Start(bool fingerprint = false)
+		{
+			Phone = Phone.Start(DataFolder, Portal.BaseUrl, fingerprint);
+			return Phone.Screenshot;
+		}
+
+		public void Dispose() => Portal.Dispose();
+	}
+
+	public class StartTests : AppTest
+	{
+		[Fact]
+		public void ANewDeviceOpensOnTheLoginScreen()
+		{
+			var screen = Start();
+
+			Assert.StartsWith("AuthActivity: LoginFragment", screen);
+			Assert.Contains("Maak eenmalig verbinding", screen);
+			Assert.Contains("[txtUsername] EditText hint=\"Gebruikersnaam\"", screen);
+			Assert.Contains("[btnLogin] Button \"Verbinden\" (disabled)", screen);
+			Phone.Type("txtUsername", "devries");
+			Assert.Contains("[btnLogin] Button \"Verbinden\" (disabled)", Phone.Screenshot);
+			Assert.Contains("[btnLogin] Button \"Verbinden\"\n", Phone.Type("txtPassword", "Geheim02"));
+		}
+	}
+}
