@@ -19,6 +19,19 @@ namespace FenleFen.Tests
 			return Phone.Screenshot;
 		}
 
+		/// <summary>Connects the phone as a user without SMS code and sets the PIN: the dashboard shows.</summary>
+		protected string SignIn(string user = "devries", string password = "Geheim02", string pin = "12345")
+		{
+			Start();
+			Phone.Type("txtUsername", user);
+			Phone.Type("txtPassword", password);
+			Phone.Tap("btnLogin");
+			if (Portal.LastSmsCode != null)
+				Phone.Type("txtSms", Portal.LastSmsCode);
+			Phone.Type("txtPin", pin);
+			return Phone.Tap("btnSave");
+		}
+
 		public void Dispose() => Portal.Dispose();
 	}
 

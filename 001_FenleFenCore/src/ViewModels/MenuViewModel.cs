@@ -151,6 +151,8 @@ namespace FenleFen.Core.ViewModels
 
         public void ShowViewModelCore<TViewModel>() where TViewModel : class, IMvxViewModel
         {
+            // As for the menu item command: the target opens on a fresh stack.
+            ChangePresentation(new ResetRootNavigationPresentationHint());
             Mvx.Resolve<MvvmCross.Core.Navigation.IMvxNavigationService>().Navigate<TViewModel>();
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Android.Graphics;
 using Android.Widget;
 using MvvmCross.Binding.Droid.Target;
 
@@ -19,7 +18,7 @@ namespace FenleFen.Droid.Helpers
         protected override void SetValueImpl(object target, object value)
         {
             var path = value as string;
-            ((ImageView)target).SetImageBitmap(string.IsNullOrEmpty(path) ? null : BitmapFactory.DecodeFile(path));
+            ((ImageView)target).SetImageURI(string.IsNullOrEmpty(path) ? null : Android.Net.Uri.Parse(path));
         }
     }
 }
