@@ -132,7 +132,7 @@ namespace FenleFen.Stubs
 		}
 
 		/// <summary>Runs queued work until nothing is queued or in flight for a quiet spell.</summary>
-		public void RunUntilIdle(int quietMilliseconds = 250, int timeoutMilliseconds = 20000)
+		public void RunUntilIdle(int quietMilliseconds = 400, int timeoutMilliseconds = 20000)
 		{
 			var start = Environment.TickCount64;
 			var quietSince = Environment.TickCount64;
