@@ -44,7 +44,13 @@ namespace FenleFen.Stubs
 		static int pending;
 		public static int Pending => Volatile.Read(ref pending);
 		public static void BeginWork() => Interlocked.Increment(ref pending);
-		public static void EndWork() => Interlocked.Decrement(ref pending);
+		public static long LastWorkEnded { get; private set; }
+
+		public static void EndWork()
+		{
+			LastWorkEnded = Environment.TickCount64;
+			Interlocked.Decrement(ref pending);
+		}
 
 		public static readonly MainLoop MainThread = new MainLoop();
 
@@ -102,6 +108,9 @@ namespace FenleFen.Stubs
 		readonly Queue<(SendOrPostCallback, object)> queue = new Queue<(SendOrPostCallback, object)>();
 		public Thread Thread { get; private set; }
 
+		/// <summary>How long after the last request the app counts as busy.</summary>
+		public static int SettleAfterWork { get; set; } = 1000;
+
 		public bool IsMainThread => Thread == System.Threading.Thread.CurrentThread;
 
 		public override void Post(SendOrPostCallback d, object state)
@@ -148,9 +157,10 @@ namespace FenleFen.Stubs
 					quietSince = Environment.TickCount64;
 					continue;
 				}
+				// A request in flight keeps the app busy, and so for a while does what follows it on the thread pool.
 				if (Device.Pending > 0)
 					quietSince = Environment.TickCount64;
-				else if (Environment.TickCount64 - quietSince >= quietMilliseconds)
+				else if (Environment.TickCount64 - quietSince >= quietMilliseconds && Environment.TickCount64 - Device.LastWorkEnded >= SettleAfterWork)
 					return;
 				System.Threading.Thread.Sleep(5);
 			}
