@@ -14,40 +14,53 @@ namespace FenleFen.Droid
 		}
 		public partial class Id
 		{
-			public const int ApprovalSend = 2131361792;
-			public const int btnDecouple = 2131361793;
-			public const int btnLogin = 2131361794;
-			public const int btnOtherClient = 2131361795;
-			public const int btnSave = 2131361796;
-			public const int Content = 2131361797;
+			public const int address = 2131361792;
+			public const int ApprovalSend = 2131361793;
+			public const int btnDecouple = 2131361794;
+			public const int btnLogin = 2131361795;
+			public const int btnMap = 2131361796;
+			public const int btnOtherClient = 2131361797;
+			public const int btnReload = 2131361798;
+			public const int btnSave = 2131361799;
+			public const int Content = 2131361800;
 			public const int content_frame = 2131361934;
-			public const int DocumentAdd = 2131361798;
-			public const int drawer_layout = 2131361799;
-			public const int imgLogo = 2131361800;
-			public const int lblClient = 2131361801;
-			public const int lblUser = 2131361802;
-			public const int left_drawer = 2131361803;
-			public const int lstClients = 2131361804;
-			public const int menu_aproval = 2131361805;
-			public const int menu_contact = 2131361806;
-			public const int menu_dashboard = 2131361807;
-			public const int menu_dossier = 2131361808;
-			public const int menu_news = 2131361809;
-			public const int menu_signout = 2131361810;
-			public const int nav_view = 2131361811;
-			public const int toolbar = 2131361812;
-			public const int txtActive = 2131361813;
-			public const int txtClient = 2131361814;
-			public const int txtForgot = 2131361815;
-			public const int txtIntro = 2131361816;
-			public const int txtMinLength = 2131361817;
-			public const int txtName = 2131361818;
-			public const int txtPassword = 2131361819;
-			public const int txtPin = 2131361820;
-			public const int txtSms = 2131361821;
-			public const int txtSmsIntro = 2131361822;
-			public const int txtUser = 2131361823;
-			public const int txtUsername = 2131361824;
+			public const int DocumentAdd = 2131361801;
+			public const int drawer_layout = 2131361802;
+			public const int imgLogo = 2131361803;
+			public const int lblClient = 2131361804;
+			public const int lblUser = 2131361805;
+			public const int left_drawer = 2131361806;
+			public const int lstClients = 2131361807;
+			public const int lstNews = 2131361808;
+			public const int menu_aproval = 2131361809;
+			public const int menu_contact = 2131361810;
+			public const int menu_dashboard = 2131361811;
+			public const int menu_dossier = 2131361812;
+			public const int menu_news = 2131361813;
+			public const int menu_signout = 2131361814;
+			public const int nav_view = 2131361815;
+			public const int toolbar = 2131361816;
+			public const int txtActive = 2131361817;
+			public const int txtAddressLine1 = 2131361818;
+			public const int txtAddressLine2 = 2131361819;
+			public const int txtClient = 2131361820;
+			public const int txtContent = 2131361821;
+			public const int txtDate = 2131361822;
+			public const int txtEmail = 2131361823;
+			public const int txtForgot = 2131361824;
+			public const int txtIntro = 2131361825;
+			public const int txtIntroduction = 2131361826;
+			public const int txtMinLength = 2131361827;
+			public const int txtName = 2131361828;
+			public const int txtOffice = 2131361829;
+			public const int txtPassword = 2131361830;
+			public const int txtPhone = 2131361831;
+			public const int txtPin = 2131361832;
+			public const int txtSms = 2131361833;
+			public const int txtSmsIntro = 2131361834;
+			public const int txtTitle = 2131361835;
+			public const int txtUser = 2131361836;
+			public const int txtUsername = 2131361837;
 		}
 		public partial class Layout
 		{
@@ -71,7 +84,8 @@ namespace FenleFen.Droid
 			public const int fragment_pincode_login = 2131492881;
 			public const int fragment_txtviewer = 2131492882;
 			public const int item_client = 2131492883;
-			public const int LoginActivity = 2131492884;
+			public const int item_news = 2131492884;
+			public const int LoginActivity = 2131492885;
 		}
 		public partial class Menu
 		{

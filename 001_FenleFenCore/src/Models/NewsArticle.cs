@@ -36,10 +36,11 @@ namespace FenleFen.Core.Models
 		public string FullImagePath => $"https://www.newsportal.example/general_data/news_images/{this.image}";
 
 		/// <summary>
-		/// Dates are kept as raw strings and are not parsed.
+		/// The publication date is parsed so the layouts can format it; the other dates are kept
+		/// as raw strings.
 		/// </summary>
 		[JsonProperty("publication_date")]
-		public string publication_date { get; set; }
+		public System.DateTime publication_date { get; set; }
 
 		[JsonProperty("change_date")]
 		public string change_date { get; set; }
