@@ -15,39 +15,58 @@ namespace FenleFen.Droid
 		public partial class Id
 		{
 			public const int ApprovalSend = 2131361792;
-			public const int btnDecouple = 2131361793;
-			public const int btnLogin = 2131361794;
-			public const int btnOtherClient = 2131361795;
-			public const int btnSave = 2131361796;
-			public const int Content = 2131361797;
+			public const int btnApprove = 2131361793;
+			public const int btnDate = 2131361794;
+			public const int btnDecouple = 2131361795;
+			public const int btnLogin = 2131361796;
+			public const int btnOk = 2131361797;
+			public const int btnOtherClient = 2131361798;
+			public const int btnReject = 2131361799;
+			public const int btnSave = 2131361800;
+			public const int btnSend = 2131361801;
+			public const int chkEstablished = 2131361802;
+			public const int Content = 2131361803;
 			public const int content_frame = 2131361934;
-			public const int DocumentAdd = 2131361798;
-			public const int drawer_layout = 2131361799;
-			public const int imgLogo = 2131361800;
-			public const int lblClient = 2131361801;
-			public const int lblUser = 2131361802;
-			public const int left_drawer = 2131361803;
-			public const int lstClients = 2131361804;
-			public const int menu_aproval = 2131361805;
-			public const int menu_contact = 2131361806;
-			public const int menu_dashboard = 2131361807;
-			public const int menu_dossier = 2131361808;
-			public const int menu_news = 2131361809;
-			public const int menu_signout = 2131361810;
-			public const int nav_view = 2131361811;
-			public const int toolbar = 2131361812;
-			public const int txtActive = 2131361813;
-			public const int txtClient = 2131361814;
-			public const int txtForgot = 2131361815;
-			public const int txtIntro = 2131361816;
-			public const int txtMinLength = 2131361817;
-			public const int txtName = 2131361818;
-			public const int txtPassword = 2131361819;
-			public const int txtPin = 2131361820;
-			public const int txtSms = 2131361821;
-			public const int txtSmsIntro = 2131361822;
-			public const int txtUser = 2131361823;
-			public const int txtUsername = 2131361824;
+			public const int DocumentAdd = 2131361804;
+			public const int drawer_layout = 2131361805;
+			public const int imgLogo = 2131361806;
+			public const int lblClient = 2131361807;
+			public const int lblDate = 2131361808;
+			public const int lblUser = 2131361809;
+			public const int left_drawer = 2131361810;
+			public const int lstAgreements = 2131361811;
+			public const int lstClients = 2131361812;
+			public const int lstFiles = 2131361813;
+			public const int lstMetadata = 2131361814;
+			public const int menu_aproval = 2131361815;
+			public const int menu_contact = 2131361816;
+			public const int menu_dashboard = 2131361817;
+			public const int menu_dossier = 2131361818;
+			public const int menu_news = 2131361819;
+			public const int menu_signout = 2131361820;
+			public const int nav_view = 2131361821;
+			public const int toolbar = 2131361822;
+			public const int txtActive = 2131361823;
+			public const int txtClient = 2131361824;
+			public const int txtCode = 2131361825;
+			public const int txtFile = 2131361826;
+			public const int txtForgot = 2131361827;
+			public const int txtInstruction = 2131361828;
+			public const int txtIntro = 2131361829;
+			public const int txtIntroduction = 2131361830;
+			public const int txtLabel = 2131361831;
+			public const int txtMinLength = 2131361832;
+			public const int txtName = 2131361833;
+			public const int txtPassword = 2131361834;
+			public const int txtPin = 2131361835;
+			public const int txtReadFirst = 2131361836;
+			public const int txtSms = 2131361837;
+			public const int txtSmsIntro = 2131361838;
+			public const int txtStatus = 2131361839;
+			public const int txtTitle = 2131361840;
+			public const int txtUser = 2131361841;
+			public const int txtUsername = 2131361842;
+			public const int txtValue = 2131361843;
 		}
 		public partial class Layout
 		{
@@ -70,8 +89,11 @@ namespace FenleFen.Droid
 			public const int fragment_pincode_add = 2131492880;
 			public const int fragment_pincode_login = 2131492881;
 			public const int fragment_txtviewer = 2131492882;
-			public const int item_client = 2131492883;
-			public const int LoginActivity = 2131492884;
+			public const int item_approval = 2131492883;
+			public const int item_approval_file = 2131492884;
+			public const int item_approval_metadata = 2131492885;
+			public const int item_client = 2131492886;
+			public const int LoginActivity = 2131492887;
 		}
 		public partial class Menu
 		{

@@ -124,15 +124,19 @@ namespace FenleFen.Stubs
 
 		public void Post(Action action) => Post(_ => action(), null);
 
-		/// <summary>Makes the calling thread the main thread.</summary>
+		/// <summary>
+		/// Makes the calling thread the main thread. The pool gets threads enough for the app's background
+		/// work at once (the runtime adds threads only every half second or so, longer than a quiet spell).
+		/// </summary>
 		public void Attach()
 		{
+			ThreadPool.SetMinThreads(16, 16);
 			Thread = System.Threading.Thread.CurrentThread;
 			SetSynchronizationContext(this);
 		}
 
-		/// <summary>Runs queued work until nothing is queued or in flight for a quiet spell.</summary>
-		public void RunUntilIdle(int quietMilliseconds = 250, int timeoutMilliseconds = 20000)
+		/// <summary>Runs queued work until nothing is queued or in flight for a quiet spell (longer than the app's own short waits, e.g. the menu's 250 ms).</summary>
+		public void RunUntilIdle(int quietMilliseconds = 400, int timeoutMilliseconds = 20000)
 		{
 			var start = Environment.TickCount64;
 			var quietSince = Environment.TickCount64;
