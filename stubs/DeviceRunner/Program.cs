@@ -2,6 +2,7 @@
 // stdin, printing the screen after each one.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace DeviceRunner
 {
@@ -28,6 +29,7 @@ namespace DeviceRunner
 			Console.WriteLine(phone.Screenshot);
 			Console.WriteLine(Help);
 			string line;
+			var seen = 0;
 			while ((line = Console.ReadLine()) != null)
 			{
 				var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -58,6 +60,13 @@ namespace DeviceRunner
 					if (screen == null)
 						return 0;
 					Console.WriteLine(screen);
+					// What the device showed outside the app meanwhile (toast, opened file, share, ...).
+					lock (FenleFen.Stubs.Device.Events)
+					{
+						foreach (var shown in FenleFen.Stubs.Device.Events.Skip(seen))
+							Console.WriteLine("device: " + shown);
+						seen = FenleFen.Stubs.Device.Events.Count;
+					}
 				}
 				catch (Exception e)
 				{

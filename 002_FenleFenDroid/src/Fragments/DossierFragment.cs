@@ -25,7 +25,11 @@ namespace FenleFen.Droid.Fragments {
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState) {
             HasOptionsMenu = true;
 
-            return base.OnCreateView(inflater, container, savedInstanceState);
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
+            // A long press starts selection mode: taps then check rows instead of opening them.
+            var list = view.FindViewById<Android.Widget.ListView>(Resource.Id.lstDossier);
+            list.ItemLongClick += (s, e) => { list.ChoiceMode = Android.Widget.ChoiceMode.Multiple; list.SetItemChecked(e.Position, true); ViewModel.SetSelectionMode(true); };
+            return view;
         }
 
         /// <summary>
@@ -41,6 +45,10 @@ namespace FenleFen.Droid.Fragments {
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) {
             // The dossier items are inflated before the base call.
             inflater.Inflate(Resource.Menu.menu_dossier, menu);
+            sort_docdate_asc = menu.FindItem(Resource.Id.sort_docdate_asc).SetOnMenuItemClickListener(this);
+            sort_docdate_desc = menu.FindItem(Resource.Id.sort_docdate_desc).SetOnMenuItemClickListener(this);
+            sort_docname_asc = menu.FindItem(Resource.Id.sort_docname_asc).SetOnMenuItemClickListener(this);
+            sort_docname_desc = menu.FindItem(Resource.Id.sort_docname_desc).SetOnMenuItemClickListener(this);
             base.OnCreateOptionsMenu(menu, inflater);
         }
 
@@ -100,6 +108,11 @@ namespace FenleFen.Droid.Fragments {
                     // CanExecute is checked again because the menu may be stale when it is tapped.
                     if (ViewModel.GoToUploadCommand.CanExecute())
                         ViewModel.GoToUploadCommand.Execute();
+                    return true;
+                case Resource.Id.DocumentShare:
+                    // The checked rows of the selection are handed on.
+                    var list = View.FindViewById<Android.Widget.ListView>(Resource.Id.lstDossier);
+                    ViewModel.DownloadAndShare(ViewModel.FolderItems.Where((file, i) => list.IsItemChecked(i)).ToList());
                     return true;
                 default:
                     return base.OnOptionsItemSelected(item);

@@ -58,7 +58,7 @@ namespace MvvmCross.Binding.BindingContext
 	}
 
 	/// <summary>
-	/// One "Target Path[, Converter=X][, ConverterParameter=Y][, FallbackValue=Z]" clause on one view.
+	/// One "Target Path[, Converter=X][, ConverterParameter=Y][, FallbackValue=Z][, CommandParameter=W]" clause on one view.
 	/// </summary>
 	public class MvxViewBinding
 	{
@@ -68,6 +68,7 @@ namespace MvvmCross.Binding.BindingContext
 		readonly IMvxValueConverter converter;
 		readonly object converterParameter;
 		readonly string fallback;
+		readonly object commandParameter;
 		readonly IMvxTargetBinding custom;
 		readonly List<(INotifyPropertyChanged, PropertyChangedEventHandler)> watched = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
 		object source;
@@ -89,6 +90,7 @@ namespace MvvmCross.Binding.BindingContext
 					case "Converter": converter = FindConverter(value); break;
 					case "ConverterParameter": converterParameter = value?.Trim('\''); break;
 					case "FallbackValue": fallback = value?.Trim('\''); break;
+					case "CommandParameter": commandParameter = value?.Trim('\''); break;
 				}
 			}
 			if (language)
@@ -205,7 +207,7 @@ namespace MvvmCross.Binding.BindingContext
 		void CommandCanExecuteChanged(object sender, EventArgs e)
 		{
 			if (target == "Click" && command != null)
-				view.Enabled = command.CanExecute(null);
+				view.Enabled = command.CanExecute(commandParameter);
 		}
 
 		/// <summary>The view's own events: a bound command runs; typed text and checks flow back to the view model.</summary>
@@ -230,8 +232,8 @@ namespace MvvmCross.Binding.BindingContext
 
 		void RunCommand()
 		{
-			if (command != null && command.CanExecute(null))
-				command.Execute(null);
+			if (command != null && command.CanExecute(commandParameter))
+				command.Execute(commandParameter);
 		}
 
 		void WriteBack(object value)
