@@ -19,10 +19,10 @@ namespace DeviceRunner
 			Device.Reset();
 			Screen.Reset();
 			Device.DataFolder = dataFolder;
-			// As on Android, the app's Personal and LocalApplicationData folders are its files folder.
-			var files = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dataFolder, "files")).FullName;
-			Environment.SetEnvironmentVariable("HOME", files);
-			Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
+			// As on Android, the app's home (Personal, LocalApplicationData) is its files folder, and Personal exists.
+			Environment.SetEnvironmentVariable("HOME", System.IO.Path.GetFullPath(System.IO.Path.Combine(dataFolder, "files")));
+			Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+			Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 			Device.HasFingerprint = fingerprint;
 			Device.MainThread.Attach();
 			if (endpoint != null)

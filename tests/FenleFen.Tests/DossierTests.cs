@@ -116,7 +116,7 @@ namespace FenleFen.Tests
 			Assert.DoesNotContain(Device.Events, e => e.StartsWith("open:"));
 
 			Phone.Menu("DocumentShare");
-			var files = Path.Combine(DataFolder, "files");
+			var files = Path.Combine(DataFolder, "files", ".local", "share");
 			Assert.Contains($"share: */* {files}/bon-kantoorartikelen.png {files}/factuur-2024-001.pdf", Device.Events);
 			Assert.Equal(PortalBytes("factuur-2024-001.pdf"), File.ReadAllBytes(Path.Combine(files, "factuur-2024-001.pdf")));
 		}

@@ -131,7 +131,7 @@ namespace FenleFen.Stubs
 			SetSynchronizationContext(this);
 		}
 
-		/// <summary>Runs queued work until nothing is queued or in flight for a quiet spell.</summary>
+		/// <summary>Runs queued work until nothing is queued (here or on the thread pool) or in flight for a quiet spell.</summary>
 		public void RunUntilIdle(int quietMilliseconds = 400, int timeoutMilliseconds = 20000)
 		{
 			var start = Environment.TickCount64;
@@ -148,7 +148,7 @@ namespace FenleFen.Stubs
 					quietSince = Environment.TickCount64;
 					continue;
 				}
-				if (Device.Pending > 0)
+				if (Device.Pending > 0 || ThreadPool.PendingWorkItemCount > 0)
 					quietSince = Environment.TickCount64;
 				else if (Environment.TickCount64 - quietSince >= quietMilliseconds)
 					return;

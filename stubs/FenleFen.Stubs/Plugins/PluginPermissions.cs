@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Permissions (before 6.0): the device's runtime permissions. A request is granted
-// when Device.GrantPermissions is set, else denied; the answers are remembered.
+// when Device.GrantPermissions is set, else denied; the answers are remembered per phone.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FenleFen.Stubs;
@@ -40,7 +40,21 @@ namespace Plugin.Permissions
 
 	class DevicePermissions : IPermissions
 	{
-		readonly Dictionary<Permission, PermissionStatus> answers = new Dictionary<Permission, PermissionStatus>();
+		readonly Dictionary<string, Dictionary<Permission, PermissionStatus>> phones = new Dictionary<string, Dictionary<Permission, PermissionStatus>>();
+
+		/// <summary>The answers given on this phone (its data folder): a new phone has none.</summary>
+		Dictionary<Permission, PermissionStatus> answers
+		{
+			get
+			{
+				lock (phones)
+				{
+					if (!phones.TryGetValue(Device.DataFolder, out var found))
+						phones[Device.DataFolder] = found = new Dictionary<Permission, PermissionStatus>();
+					return found;
+				}
+			}
+		}
 
 		/// <summary>Granted once a request was granted; Denied before that, as on Android.</summary>
 		public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
