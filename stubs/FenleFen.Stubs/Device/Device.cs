@@ -144,7 +144,10 @@ namespace FenleFen.Stubs
 			SetSynchronizationContext(this);
 		}
 
-		/// <summary>Runs queued work until nothing is queued or in flight for a quiet spell (longer than the app's own short waits, e.g. the menu's 250 ms).</summary>
+		/// <summary>
+		/// Runs queued work until nothing is queued (here or on the thread pool) or in flight for a quiet
+		/// spell, longer than the app's own short waits (e.g. the menu's 250 ms).
+		/// </summary>
 		public void RunUntilIdle(int quietMilliseconds = 400, int timeoutMilliseconds = 20000)
 		{
 			var start = Environment.TickCount64;
@@ -162,7 +165,7 @@ namespace FenleFen.Stubs
 					continue;
 				}
 				// A request in flight keeps the app busy, and so for a while does what follows it on the thread pool.
-				if (Device.Pending > 0)
+				if (Device.Pending > 0 || ThreadPool.PendingWorkItemCount > 0)
 					quietSince = Environment.TickCount64;
 				else if (Environment.TickCount64 - quietSince >= quietMilliseconds && Environment.TickCount64 - Device.LastWorkEnded >= SettleAfterWork)
 					return;
