@@ -34,7 +34,6 @@ namespace Android.App
 		public bool Debuggable { get; set; }
 		public string Label { get; set; }
 		public string Theme { get; set; }
-		public string Icon { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -154,7 +153,6 @@ namespace Android.App
 
 		public Application Application => global::Android.App.Application.Context as Application;
 		public bool IsFinishing { get; internal set; }
-		public bool IsDestroyed => destroyed;
 		public LayoutInflater LayoutInflater => new LayoutInflater(this);
 		public MenuInflater MenuInflater => new MenuInflater(this);
 
@@ -212,16 +210,6 @@ namespace Android.App
 		public virtual void StartActivityForResult(Intent intent, int requestCode)
 		{
 			StartActivity(intent);
-		}
-
-		public void StartActivityForResult(Type activityType, int requestCode)
-		{
-			StartActivityForResult(new Intent(this, activityType), requestCode);
-		}
-
-		public void RunOnUiThread(Action action)
-		{
-			Screen.OnMainThread(action);
 		}
 
 		/// <summary>Builds the options menu again (once the activity has been shown), when the step in progress is done.</summary>
@@ -386,17 +374,6 @@ namespace Android.App
 
 		public virtual void OnDestroyView()
 		{
-		}
-
-		/// <summary>Shows it over the activity (the stand-in's replacement of Show(FragmentManager, tag)).</summary>
-		public void Show(Activity activity, string tag)
-		{
-			Activity = activity;
-			Tag = tag;
-			OnCreate(null);
-			View = OnCreateView(activity.LayoutInflater, null, null);
-			lock (Screen.DialogFragments)
-				Screen.DialogFragments.Add(this);
 		}
 
 		public void Dismiss()

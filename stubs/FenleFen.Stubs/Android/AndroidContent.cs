@@ -29,13 +29,6 @@ namespace Android.Content
 		public virtual PackageManager PackageManager => PackageManager.Instance;
 		public virtual Resources.Theme Theme => new Resources.Theme(ThemeStyle);
 
-		public virtual void SetTheme(int resid)
-		{
-			ThemeStyle = AppResources.StyleName(resid);
-		}
-
-		public string GetString(int resId) => Resources.GetString(resId);
-
 		public Color GetColor(int id) => Resources.GetColor(id);
 
 		public virtual Java.Lang.Object GetSystemService(string name)
@@ -50,9 +43,6 @@ namespace Android.Content
 					return null;
 			}
 		}
-
-		public virtual Java.IO.File FilesDir => DataDir("files");
-		public virtual Java.IO.File CacheDir => DataDir("cache");
 
 		public virtual Java.IO.File GetExternalFilesDir(string type)
 		{
@@ -70,20 +60,13 @@ namespace Android.Content
 		{
 			Screen.StartActivity(intent);
 		}
-
-		public void StartActivity(Type type)
-		{
-			StartActivity(new Intent(this, type));
-		}
 	}
 
 	[Flags]
 	public enum ActivityFlags
 	{
 		GrantReadUriPermission = 0x1,
-		GrantWriteUriPermission = 0x2,
 		ClearTask = 0x8000,
-		ReorderToFront = 0x20000,
 		ClearTop = 0x4000000,
 		NewTask = 0x10000000,
 		SingleTop = 0x20000000,
@@ -132,16 +115,10 @@ namespace Android.Content
 		public const string ExtraStream = "android.intent.extra.STREAM";
 		public const string ExtraText = "android.intent.extra.TEXT";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
-		public const string ExtraEmail = "android.intent.extra.EMAIL";
 		public const string ExtraIntent = "android.intent.extra.INTENT";
 		public const string ExtraTitle = "android.intent.extra.TITLE";
-		public const string CategoryLauncher = "android.intent.category.LAUNCHER";
 
 		Bundle extras;
-
-		public Intent()
-		{
-		}
 
 		public Intent(string action)
 		{
@@ -159,29 +136,11 @@ namespace Android.Content
 			SetClass(packageContext, type);
 		}
 
-		public Intent(Intent o)
-		{
-			Action = o.Action;
-			Data = o.Data;
-			Type = o.Type;
-			Flags = o.Flags;
-			Component = o.Component;
-			if (o.extras != null)
-				extras = new Bundle(o.extras);
-		}
-
 		public string Action { get; set; }
 		public Android.Net.Uri Data { get; set; }
 		public string Type { get; set; }
 		public ActivityFlags Flags { get; set; }
 		public ComponentName Component { get; set; }
-		public Bundle Extras => extras == null ? null : new Bundle(extras);
-
-		public Intent SetAction(string action)
-		{
-			Action = action;
-			return this;
-		}
 
 		public Intent SetData(Android.Net.Uri data)
 		{
@@ -210,21 +169,9 @@ namespace Android.Content
 			return this;
 		}
 
-		public Intent SetFlags(ActivityFlags flags)
-		{
-			Flags = flags;
-			return this;
-		}
-
 		public Intent SetClass(Context packageContext, Type cls)
 		{
 			Component = new ComponentName(packageContext, cls);
-			return this;
-		}
-
-		public Intent SetComponent(ComponentName component)
-		{
-			Component = component;
 			return this;
 		}
 
@@ -236,33 +183,9 @@ namespace Android.Content
 			return this;
 		}
 
-		public Intent PutExtra(string name, int value)
-		{
-			Bag.PutInt(name, value);
-			return this;
-		}
-
-		public Intent PutExtra(string name, long value)
-		{
-			Bag.PutLong(name, value);
-			return this;
-		}
-
-		public Intent PutExtra(string name, bool value)
-		{
-			Bag.PutBoolean(name, value);
-			return this;
-		}
-
 		public Intent PutExtra(string name, IParcelable value)
 		{
 			Bag.PutParcelable(name, value);
-			return this;
-		}
-
-		public Intent PutExtra(string name, string[] value)
-		{
-			Bag.Put(name, value);
 			return this;
 		}
 
@@ -277,12 +200,7 @@ namespace Android.Content
 			Bag.Put(name, value.ToList());
 			return this;
 		}
-
-		public bool HasExtra(string name) => extras != null && extras.ContainsKey(name);
 		public string GetStringExtra(string name) => extras?.GetString(name);
-		public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
-		public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
-		public string[] GetStringArrayExtra(string name) => extras?.Get(name) as string[];
 		public Java.Lang.Object GetParcelableExtra(string name) => extras?.Get(name) as Java.Lang.Object;
 		public IList GetParcelableArrayListExtra(string name) => extras?.Get(name) as IList;
 
@@ -315,9 +233,6 @@ namespace Android.Content
 	/// <summary>No activity, of this app or another, handles the intent.</summary>
 	public class ActivityNotFoundException : Exception
 	{
-		public ActivityNotFoundException()
-		{
-		}
 
 		public ActivityNotFoundException(string message)
 			: base(message)
@@ -351,13 +266,7 @@ namespace Android.Content.PM
 
 	public enum ScreenOrientation
 	{
-		Unspecified = -1,
-		Landscape = 0,
-		Portrait = 1,
-		User = 2,
-		Behind = 3,
-		Sensor = 4,
-		Nosensor = 5
+		Portrait = 1
 	}
 
 	/// <summary>The device's package manager: which of the app's components (e.g. launcher aliases) are enabled.</summary>
@@ -372,12 +281,6 @@ namespace Android.Content.PM
 			lock (states)
 				states[componentName.ClassName] = newState;
 			Device.Show("launcher", componentName.ClassName + " " + newState.ToString().ToLowerInvariant());
-		}
-
-		public ComponentEnabledState GetComponentEnabledSetting(ComponentName componentName)
-		{
-			lock (states)
-				return states.TryGetValue(componentName.ClassName, out var state) ? state : ComponentEnabledState.Default;
 		}
 	}
 }
@@ -399,8 +302,6 @@ namespace Android.Content.Res
 
 		public DisplayMetrics DisplayMetrics => DisplayMetrics.ForDevice(false);
 
-		public Configuration Configuration { get; } = new Configuration();
-
 		public string GetString(int id)
 		{
 			var name = AppResources.Name("string", id);
@@ -417,22 +318,6 @@ namespace Android.Content.Res
 			if (color == null)
 				throw new NotFoundException("Color resource ID #0x" + id.ToString("x"));
 			return new Color(color.Value);
-		}
-
-		public int GetIdentifier(string name, string defType, string defPackage)
-		{
-			return AppResources.Id(defType, name);
-		}
-
-		public string GetResourceEntryName(int resid)
-		{
-			foreach (var kind in AppResources.Kinds)
-			{
-				var name = AppResources.Name(kind, resid);
-				if (name != null)
-					return name;
-			}
-			throw new NotFoundException("Unable to find resource ID #0x" + resid.ToString("x"));
 		}
 
 		public class NotFoundException : Exception
@@ -483,12 +368,6 @@ namespace Android.Content.Res
 		public Stream Open(string fileName)
 		{
 			return File.OpenRead(Path.Combine(AppResources.Folder, "Assets", fileName));
-		}
-
-		public string[] List(string path)
-		{
-			var dir = Path.Combine(AppResources.Folder, "Assets", path);
-			return Directory.Exists(dir) ? Directory.GetFileSystemEntries(dir).Select(Path.GetFileName).OrderBy(n => n).ToArray() : new string[0];
 		}
 	}
 }

@@ -31,26 +31,7 @@ namespace Android.Graphics
 			argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255);
 		}
 
-		public byte A => (byte)(argb >> 24);
-		public byte R => (byte)(argb >> 16);
-		public byte G => (byte)(argb >> 8);
-		public byte B => (byte)argb;
-
-		public int ToArgb() => argb;
-
 		public static implicit operator int(Color color) => color.argb;
-
-		public static Color White => new Color(255, 255, 255);
-		public static Color Black => new Color(0, 0, 0);
-		public static Color Transparent => new Color(0);
-
-		public static Color ParseColor(string colorString)
-		{
-			var argb = AppResources.ParseColor(colorString);
-			if (argb == null)
-				throw new ArgumentException("Unknown color: " + colorString);
-			return new Color(argb.Value);
-		}
 
 		public override string ToString() => "#" + ((uint)argb).ToString("X8", CultureInfo.InvariantCulture);
 	}
@@ -59,19 +40,7 @@ namespace Android.Graphics
 	{
 		public enum Mode
 		{
-			Clear,
-			Src,
-			Dst,
-			SrcOver,
-			DstOver,
-			SrcIn,
-			DstIn,
-			SrcOut,
-			DstOut,
-			SrcAtop,
-			DstAtop,
-			Xor,
-			Multiply
+			SrcAtop
 		}
 	}
 
@@ -101,11 +70,6 @@ namespace Android.Graphics
 		/// <summary>Where it was decoded from (a file path), or null.</summary>
 		internal string Source { get; }
 
-		public void Recycle()
-		{
-			IsRecycled = true;
-		}
-
 		/// <summary>The same image, to be shown at another size (the encoded bytes are kept).</summary>
 		public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
 		{
@@ -129,8 +93,7 @@ namespace Android.Graphics
 		public enum CompressFormat
 		{
 			Jpeg,
-			Png,
-			Webp
+			Png
 		}
 	}
 
@@ -155,18 +118,6 @@ namespace Android.Graphics
 		public static Task<Bitmap> DecodeByteArrayAsync(byte[] data, int offset, int length)
 		{
 			return Task.FromResult(DecodeByteArray(data, offset, length));
-		}
-
-		public static Bitmap DecodeFile(string pathName)
-		{
-			return File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName), pathName) : null;
-		}
-
-		public static Bitmap DecodeStream(Stream stream)
-		{
-			var buffer = new MemoryStream();
-			stream.CopyTo(buffer);
-			return Decode(buffer.ToArray(), null);
 		}
 
 		static Bitmap Decode(byte[] data, string source)
@@ -292,8 +243,6 @@ namespace Android.Graphics.Pdf
 			pages.Add(page);
 			current = null;
 		}
-
-		public IList<PageInfo> Pages => pages.Select(p => p.Info).ToList();
 
 		public void WriteTo(Stream output)
 		{

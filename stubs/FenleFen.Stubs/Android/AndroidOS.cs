@@ -32,13 +32,7 @@ namespace Android.OS
 		{
 			PutAll(other);
 		}
-
-		public int Size() => values.Count;
-		public bool IsEmpty => values.Count == 0;
-		public ICollection<string> KeySet() => values.Keys.ToList();
 		public bool ContainsKey(string key) => values.ContainsKey(key);
-		public void Remove(string key) => values.Remove(key);
-		public void Clear() => values.Clear();
 
 		public void PutAll(Bundle other)
 		{
@@ -52,14 +46,10 @@ namespace Android.OS
 		public void PutLong(string key, long value) => values[key] = value;
 		public void PutBoolean(string key, bool value) => values[key] = value;
 		public void PutParcelable(string key, IParcelable value) => values[key] = value;
-		public void PutBundle(string key, Bundle value) => values[key] = value;
 
 		public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
 		public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public long GetLong(string key, long defaultValue = 0) => values.TryGetValue(key, out var v) && v is long l ? l : defaultValue;
 		public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
-		public Bundle GetBundle(string key) => values.TryGetValue(key, out var v) ? v as Bundle : null;
-		public IParcelable GetParcelable(string key) => values.TryGetValue(key, out var v) ? v as IParcelable : null;
 
 		internal object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
 		internal void Put(string key, object value) => values[key] = value;
@@ -67,16 +57,7 @@ namespace Android.OS
 
 	public enum BuildVersionCodes
 	{
-		Lollipop = 21,
-		LollipopMr1 = 22,
-		M = 23,
-		N = 24,
-		NMr1 = 25,
-		O = 26,
-		OMr1 = 27,
-		P = 28,
-		Q = 29,
-		R = 30
+		Q = 29
 	}
 
 	public static class Build
@@ -89,46 +70,23 @@ namespace Android.OS
 		{
 			/// <summary>The stand-in device runs Android 10.</summary>
 			public static BuildVersionCodes SdkInt => BuildVersionCodes.Q;
-			public static string Release => "10";
 		}
 	}
 
 	public static class Environment
 	{
 		public static string DirectoryDownloads => "Download";
-		public static string DirectoryPictures => "Pictures";
-		public static string DirectoryDocuments => "Documents";
 	}
 
 	/// <summary>The device's main thread loop (Device.MainThread).</summary>
 	public class Looper : Java.Lang.Object
 	{
 		public static Looper MainLooper { get; } = new Looper();
-		public static Looper MyLooper() => Device.MainThread.Thread == null || Device.MainThread.IsMainThread ? MainLooper : null;
 	}
 
 	/// <summary>Posts work to the device's main thread.</summary>
 	public class Handler : Java.Lang.Object
 	{
-		public Handler()
-		{
-		}
-
-		public Handler(Looper looper)
-		{
-		}
-
-		public bool Post(Action action)
-		{
-			Device.MainThread.Post(action);
-			return true;
-		}
-
-		public bool PostDelayed(Action action, long delayMillis)
-		{
-			System.Threading.Tasks.Task.Delay(TimeSpan.FromMilliseconds(delayMillis)).ContinueWith(_ => Device.MainThread.Post(action));
-			return true;
-		}
 	}
 }
 
@@ -145,8 +103,6 @@ namespace Android.Net
 		}
 
 		public static Uri Parse(string uriString) => new Uri(uriString ?? "");
-
-		public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file.AbsolutePath);
 
 		/// <summary>Percent-encodes all but letters, digits and _-!.~'()*.</summary>
 		public static string Encode(string s)
@@ -204,8 +160,6 @@ namespace Android.Net
 			}
 		}
 
-		public string LastPathSegment => Path.TrimEnd('/').Split('/').LastOrDefault();
-
 		public override string ToString() => text;
 		public override bool Equals(object obj) => obj is Uri other && other.text == text;
 		public override int GetHashCode() => text.GetHashCode();
@@ -220,9 +174,6 @@ namespace Android.Util
 		int AttributeCount { get; }
 		string GetAttributeName(int index);
 		string GetAttributeValue(int index);
-
-		/// <summary>The value of the attribute with this local name; namespace is a prefix ("android", "local"), a schema URI, or null for any.</summary>
-		string GetAttributeValue(string namespaceName, string name);
 	}
 
 	/// <summary>Holds a resolved resource value (a colour as ARGB in Data).</summary>
@@ -278,8 +229,6 @@ namespace Android.Text
 		{
 			this.text = text ?? "";
 		}
-
-		public int Length() => text.Length;
 		public override string ToString() => text;
 	}
 
@@ -355,8 +304,6 @@ namespace Android.Webkit
 		public static MimeTypeMap Singleton { get; } = new MimeTypeMap();
 
 		public bool HasExtension(string extension) => GetMimeTypeFromExtension(extension) != null;
-
-		public bool HasMimeType(string mimeType) => GetExtensionFromMimeType(mimeType) != null;
 
 		public string GetMimeTypeFromExtension(string extension)
 		{

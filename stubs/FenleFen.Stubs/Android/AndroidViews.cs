@@ -24,34 +24,17 @@ namespace Android.Views
 	[Flags]
 	public enum GravityFlags
 	{
-		NoGravity = 0,
-		Left = 3,
-		Right = 5,
-		Top = 48,
-		Bottom = 80,
-		Center = 17,
-		Start = 8388611,
-		End = 8388613
+		Start = 8388611
 	}
 
 	[Flags]
 	public enum SoftInput
 	{
-		StateUnspecified = 0,
-		StateUnchanged = 1,
-		StateHidden = 2,
-		StateAlwaysHidden = 3,
-		StateVisible = 4,
-		StateAlwaysVisible = 5,
-		AdjustUnspecified = 0,
-		AdjustResize = 16,
-		AdjustPan = 32,
-		AdjustNothing = 48
+		AdjustResize = 16
 	}
 
 	public interface IViewParent : Android.Runtime.IJavaObject
 	{
-		IViewParent Parent { get; }
 	}
 
 	/// <summary>
@@ -83,7 +66,6 @@ namespace Android.Views
 		public virtual ViewStates Visibility { get; set; }
 		public virtual bool Enabled { get; set; } = true;
 		public bool Focusable { get; set; }
-		public Java.Lang.Object Tag { get; set; }
 		public string ContentDescription { get; set; }
 
 		public event EventHandler Click;
@@ -96,16 +78,6 @@ namespace Android.Views
 				return false;
 			handler(this, EventArgs.Empty);
 			return true;
-		}
-
-		public virtual bool PerformLongClick()
-		{
-			var handler = LongClick;
-			if (handler == null)
-				return false;
-			var args = new LongClickEventArgs(true);
-			handler(this, args);
-			return args.Handled;
 		}
 
 		public View FindViewById(int id) => FindViewTraversal(id);
@@ -213,8 +185,6 @@ namespace Android.Views
 
 		public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
 
-		public int IndexOfChild(View child) => children.IndexOf(child);
-
 		public virtual void AddView(View child)
 		{
 			AddView(child, -1);
@@ -235,11 +205,6 @@ namespace Android.Views
 		{
 			if (children.Remove(view))
 				view.parent = null;
-		}
-
-		public virtual void RemoveViewAt(int index)
-		{
-			RemoveView(children[index]);
 		}
 
 		public virtual void RemoveAllViews()
@@ -289,22 +254,6 @@ namespace Android.Views
 		public int AttributeCount => attributes.Count;
 		public string GetAttributeName(int index) => attributes[index].Key;
 		public string GetAttributeValue(int index) => attributes[index].Value;
-
-		public string GetAttributeValue(string namespaceName, string name)
-		{
-			foreach (var a in attributes)
-			{
-				var colon = a.Key.IndexOf(':');
-				var prefix = colon < 0 ? "" : a.Key.Substring(0, colon);
-				if (a.Key.Substring(colon + 1) != name)
-					continue;
-				if (namespaceName == null || namespaceName == prefix
-					|| (namespaceName == "http://schemas.android.com/apk/res/android" && prefix == "android")
-					|| (namespaceName == "http://schemas.android.com/apk/res-auto" && prefix != "android"))
-					return a.Value;
-			}
-			return null;
-		}
 	}
 
 	/// <summary>
@@ -326,11 +275,6 @@ namespace Android.Views
 		public Context Context { get; }
 
 		public static LayoutInflater From(Context context) => new LayoutInflater(context);
-
-		public View Inflate(int resource, ViewGroup root)
-		{
-			return Inflate(resource, root, root != null);
-		}
 
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
@@ -441,28 +385,16 @@ namespace Android.Views
 
 	public interface IMenu : Android.Runtime.IJavaObject
 	{
-		IMenuItem Add(string title);
 		IMenuItem Add(int groupId, int itemId, int order, string title);
 		IMenuItem FindItem(int id);
 		IMenuItem GetItem(int index);
 		int Size();
-		void Clear();
-		void RemoveItem(int id);
-		bool HasVisibleItems { get; }
 	}
 
 	public interface IMenuItem : Android.Runtime.IJavaObject
 	{
 		int ItemId { get; }
-		int GroupId { get; }
-		int Order { get; }
-		Java.Lang.ICharSequence TitleFormatted { get; }
 		Drawable Icon { get; }
-		bool IsVisible { get; }
-		bool IsEnabled { get; }
-		bool IsCheckable { get; }
-		bool IsChecked { get; }
-		IMenuItem SetTitle(int title);
 		IMenuItem SetTitle(Java.Lang.ICharSequence title);
 		IMenuItem SetIcon(Drawable icon);
 		IMenuItem SetVisible(bool visible);
@@ -490,8 +422,6 @@ namespace Android.Views
 	{
 		internal readonly List<MenuItemImpl> Items = new List<MenuItemImpl>();
 
-		public IMenuItem Add(string title) => Add(0, 0, 0, title);
-
 		public IMenuItem Add(int groupId, int itemId, int order, string title)
 		{
 			var item = new MenuItemImpl { ItemId = itemId, GroupId = groupId, Order = order, Title = title };
@@ -507,8 +437,6 @@ namespace Android.Views
 		public IMenuItem GetItem(int index) => Items[index];
 		public int Size() => Items.Count;
 		public void Clear() => Items.Clear();
-		public void RemoveItem(int id) => Items.RemoveAll(i => i.ItemId == id);
-		public bool HasVisibleItems => Items.Any(i => i.IsVisible);
 	}
 
 	internal class MenuItemImpl : Java.Lang.Object, IMenuItem
@@ -519,19 +447,11 @@ namespace Android.Views
 		public string Title { get; set; }
 		public string ShowAsAction { get; set; }
 		public IMenuItemOnMenuItemClickListener Listener { get; private set; }
-
-		public Java.Lang.ICharSequence TitleFormatted => new Java.Lang.CharSequence(Title);
 		public Drawable Icon { get; private set; }
 		public bool IsVisible { get; private set; } = true;
 		public bool IsEnabled { get; private set; } = true;
 		public bool IsCheckable { get; private set; }
 		public bool IsChecked { get; private set; }
-
-		public IMenuItem SetTitle(int title)
-		{
-			Title = Android.Content.Res.Resources.Instance.GetString(title);
-			return this;
-		}
 
 		public IMenuItem SetTitle(Java.Lang.ICharSequence title)
 		{
@@ -645,29 +565,22 @@ namespace Android.Views.InputMethods
 {
 	public enum ImeAction
 	{
-		Unspecified = 0,
-		None = 1,
 		Go = 2,
 		Search = 3,
 		Send = 4,
 		Next = 5,
-		Done = 6,
-		Previous = 7
+		Done = 6
 	}
 
 	[Flags]
 	public enum HideSoftInputFlags
 	{
-		None = 0,
-		ImplicitOnly = 1,
-		NotAlways = 2
+		None = 0
 	}
 
 	[Flags]
 	public enum ShowFlags
 	{
-		Implicit = 1,
-		Forced = 2
 	}
 
 	/// <summary>The device's soft keyboard.</summary>
@@ -683,14 +596,6 @@ namespace Android.Views.InputMethods
 			if (windowToken == null || ShownFor != windowToken)
 				return false;
 			ShownFor = null;
-			return true;
-		}
-
-		public bool ShowSoftInput(View view, ShowFlags flags)
-		{
-			if (view?.WindowToken == null)
-				return false;
-			ShownFor = view.WindowToken;
 			return true;
 		}
 	}

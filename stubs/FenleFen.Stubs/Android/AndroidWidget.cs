@@ -49,16 +49,6 @@ namespace Android.Widget
 		public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 		public event EventHandler<EditorActionEventArgs> EditorAction;
 
-		public void SetText(string text)
-		{
-			Text = text;
-		}
-
-		public void SetText(int resid)
-		{
-			Text = Context.Resources.GetString(resid);
-		}
-
 		public void SetTextColor(Color color)
 		{
 			TextColor = color;
@@ -199,26 +189,9 @@ namespace Android.Widget
 		}
 	}
 
-	public class Switch : CompoundButton
-	{
-		public Switch(Context context)
-			: base(context)
-		{
-		}
-
-		public Switch(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
-		}
-	}
-
 	/// <summary>A radio button: a tap checks it (never unchecks it); its RadioGroup unchecks the others.</summary>
 	public class RadioButton : CompoundButton
 	{
-		public RadioButton(Context context)
-			: base(context)
-		{
-		}
 
 		public RadioButton(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -253,24 +226,10 @@ namespace Android.Widget
 
 		public Drawable Drawable { get; private set; }
 
-		public void SetImageBitmap(Bitmap bm)
-		{
-			Drawable = bm == null ? null : new BitmapDrawable(bm);
-			ImageDescription = bm?.ToString();
-		}
-
 		public void SetImageURI(Android.Net.Uri uri)
 		{
 			Drawable = null;
 			ImageDescription = uri?.ToString();
-		}
-
-		public void SetImageResource(int resId)
-		{
-			var name = AppResources.Name("drawable", resId) is string drawable ? "@drawable/" + drawable
-				: AppResources.Name("mipmap", resId) is string mipmap ? "@mipmap/" + mipmap
-				: "#0x" + resId.ToString("x");
-			SetImageDrawable(new ResourceDrawable(name));
 		}
 
 		public void SetImageDrawable(Drawable drawable)
@@ -284,19 +243,6 @@ namespace Android.Widget
 			base.ApplyLayoutAttributes();
 			if (Attributes.TryGetValue("android:src", out var src) || Attributes.TryGetValue("app:srcCompat", out src))
 				SetImageDrawable(new ResourceDrawable(src));
-		}
-	}
-
-	public class ImageButton : ImageView
-	{
-		public ImageButton(Context context)
-			: base(context)
-		{
-		}
-
-		public ImageButton(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
 		}
 	}
 
@@ -326,19 +272,6 @@ namespace Android.Widget
 		}
 	}
 
-	public class RelativeLayout : ViewGroup
-	{
-		public RelativeLayout(Context context)
-			: base(context)
-		{
-		}
-
-		public RelativeLayout(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
-		}
-	}
-
 	public class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context)
@@ -354,10 +287,6 @@ namespace Android.Widget
 
 	public class RadioGroup : LinearLayout
 	{
-		public RadioGroup(Context context)
-			: base(context)
-		{
-		}
 
 		public RadioGroup(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -379,8 +308,6 @@ namespace Android.Widget
 			CheckedRadioButtonId = id;
 			CheckedChange?.Invoke(this, new CheckedChangeEventArgs(id));
 		}
-
-		public void ClearCheck() => Check(-1);
 
 		public class CheckedChangeEventArgs : EventArgs
 		{
@@ -408,7 +335,6 @@ namespace Android.Widget
 		}
 
 		public int Max { get; set; } = 100;
-		public bool Indeterminate { get; set; }
 
 		public virtual int Progress
 		{
@@ -430,10 +356,6 @@ namespace Android.Widget
 
 	public class SeekBar : ProgressBar
 	{
-		public SeekBar(Context context)
-			: base(context)
-		{
-		}
 
 		public SeekBar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -465,11 +387,6 @@ namespace Android.Widget
 	public class RatingBar : ProgressBar
 	{
 		float rating;
-
-		public RatingBar(Context context)
-			: base(context)
-		{
-		}
 
 		public RatingBar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -511,15 +428,12 @@ namespace Android.Widget
 	public interface IAdapter : Android.Runtime.IJavaObject
 	{
 		int Count { get; }
-		Java.Lang.Object GetItem(int position);
 		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
 
 	public interface IListAdapter : IAdapter
 	{
-		bool AreAllItemsEnabled();
-		bool IsEnabled(int position);
 	}
 
 	/// <summary>Base of list adapters; a list asks it for its rows each time it shows them.</summary>
@@ -529,24 +443,15 @@ namespace Android.Widget
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-		public virtual bool HasStableIds => false;
-		public virtual bool AreAllItemsEnabled() => true;
-		public virtual bool IsEnabled(int position) => true;
 
 		public event EventHandler DataSetChanged;
-
-		public virtual void NotifyDataSetChanged()
-		{
-			DataSetChanged?.Invoke(this, EventArgs.Empty);
-		}
 	}
 
 	public enum ChoiceMode
 	{
 		None = 0,
 		Single = 1,
-		Multiple = 2,
-		MultipleModal = 3
+		Multiple = 2
 	}
 
 	public abstract class AdapterView : ViewGroup
@@ -562,8 +467,6 @@ namespace Android.Widget
 		}
 
 		internal abstract IAdapter RawAdapter { get; }
-
-		public int Count => RawAdapter?.Count ?? 0;
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
 		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
@@ -655,16 +558,6 @@ namespace Android.Widget
 
 		public ChoiceMode ChoiceMode { get; set; }
 
-		public int CheckedItemPosition
-		{
-			get
-			{
-				foreach (var position in checkedPositions)
-					return position;
-				return -1;
-			}
-		}
-
 		public bool IsItemChecked(int position) => checkedPositions.Contains(position);
 
 		public void SetItemChecked(int position, bool value)
@@ -692,10 +585,6 @@ namespace Android.Widget
 
 	public class ListView : AbsListView
 	{
-		public ListView(Context context)
-			: base(context)
-		{
-		}
 
 		public ListView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -716,8 +605,6 @@ namespace Android.Widget
 
 	public enum ToastLength
 	{
-		Short = 0,
-		Long = 1
 	}
 
 	/// <summary>A short message over the screen: shown through the device (Device.Show("toast", text)).</summary>
@@ -728,15 +615,6 @@ namespace Android.Widget
 		Toast(string text)
 		{
 			this.text = text;
-		}
-
-		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
-
-		public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.Resources.GetString(resId));
-
-		public void Show()
-		{
-			Device.Show("toast", text);
 		}
 	}
 }

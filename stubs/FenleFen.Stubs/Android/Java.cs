@@ -10,12 +10,6 @@ namespace Java.Lang
 		{
 		}
 
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-		{
-		}
-
-		public IntPtr Handle => IntPtr.Zero;
-
 		public void Dispose()
 		{
 			Dispose(true);
@@ -29,7 +23,6 @@ namespace Java.Lang
 
 	public interface ICharSequence : Android.Runtime.IJavaObject
 	{
-		int Length();
 	}
 
 	/// <summary>A text as a Java char sequence.</summary>
@@ -41,8 +34,6 @@ namespace Java.Lang
 		{
 			this.text = text ?? "";
 		}
-
-		public int Length() => text.Length;
 
 		public override string ToString() => text;
 	}
@@ -58,24 +49,8 @@ namespace Java.IO
 			Path = path;
 		}
 
-		public File(File parent, string child)
-			: this(System.IO.Path.Combine(parent.Path, child))
-		{
-		}
-
 		public string Path { get; }
 		public string AbsolutePath => System.IO.Path.GetFullPath(Path);
-		public string Name => System.IO.Path.GetFileName(Path);
-
-		public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
-
-		public bool Mkdirs()
-		{
-			if (System.IO.Directory.Exists(Path))
-				return false;
-			System.IO.Directory.CreateDirectory(Path);
-			return true;
-		}
 
 		public override string ToString() => Path;
 	}
@@ -85,15 +60,11 @@ namespace Android.Runtime
 {
 	public enum JniHandleOwnership
 	{
-		DoNotTransfer = 0,
-		TransferLocalRef = 1,
-		TransferGlobalRef = 2,
-		DoNotRegister = 16
+		DoNotTransfer = 0
 	}
 
 	public interface IJavaObject : IDisposable
 	{
-		IntPtr Handle { get; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Constructor | AttributeTargets.Field)]
@@ -111,7 +82,6 @@ namespace Android.Runtime
 	public class PreserveAttribute : Attribute
 	{
 		public bool AllMembers { get; set; }
-		public bool Conditional { get; set; }
 	}
 
 	public static class Extensions

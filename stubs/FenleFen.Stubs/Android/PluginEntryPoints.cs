@@ -67,8 +67,6 @@ namespace Plugin.CurrentActivity
 {
 	public interface ICurrentActivity
 	{
-		Activity Activity { get; set; }
-		Context AppContext { get; }
 		void Init(Application application);
 	}
 
@@ -83,7 +81,6 @@ namespace Plugin.CurrentActivity
 		Application application;
 
 		public Activity Activity { get; set; }
-		public Context AppContext => application ?? Application.Context;
 
 		public void Init(Application application)
 		{

@@ -601,12 +601,6 @@ namespace FenleFen.Stubs
 			}
 		}
 
-		/// <summary>Pulls a SwipeRefreshLayout down to refresh it.</summary>
-		public static void Refresh(string id)
-		{
-			Dispatch(() => Require<SwipeRefreshLayout>(id, "a refresh layout").PerformRefresh());
-		}
-
 		/// <summary>The back key: closes a dialog fragment, an open drawer or the keyboard first, else the top activity's OnBackPressed.</summary>
 		public static void Back()
 		{

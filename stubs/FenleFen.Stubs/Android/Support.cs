@@ -33,19 +33,11 @@ namespace Android.Support.V4.App
 		}
 
 		public FragmentActivity Activity { get; internal set; }
-		public Context Context => Activity;
 		public View View { get; internal set; }
-		public Bundle Arguments { get; set; }
 		public bool RetainInstance { get; set; }
 		public FragmentManager FragmentManager { get; internal set; }
 		public string Tag { get; internal set; }
-		public int Id => containerId;
-		public bool IsAdded => added;
 		public bool IsHidden => hidden;
-		public bool IsResumed => state == 4;
-		public bool IsVisible => added && !hidden && View != null && View.WindowToken != null && View.Visibility == ViewStates.Visible;
-
-		public Resources Resources => Activity?.Resources ?? throw new InvalidOperationException($"Fragment {GetType().Name} not attached to a context.");
 
 		public bool HasOptionsMenu
 		{
@@ -61,17 +53,6 @@ namespace Android.Support.V4.App
 			hasOptionsMenu = hasMenu;
 			if (added && !hidden)
 				Activity?.InvalidateOptionsMenu();
-		}
-
-		public void StartActivity(Intent intent)
-		{
-			Activity.StartActivity(intent);
-		}
-
-		public virtual void OnAttach(Context context)
-		{
-			if (context is Android.App.Activity activity)
-				OnAttach(activity);
 		}
 
 		public virtual void OnAttach(Android.App.Activity activity)
@@ -199,27 +180,9 @@ namespace Android.Support.V4.App
 		/// <summary>The added fragments, in the order they were added.</summary>
 		public IList<Fragment> Fragments => added.ToList();
 
-		public int BackStackEntryCount => backStack.Count;
-
-		public IBackStackEntry GetBackStackEntryAt(int index) => backStack[index];
-
 		public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
 		public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.containerId == id) ?? active.LastOrDefault(f => f.containerId == id);
-
-		public Fragment FindFragmentByTag(string tag) => tag == null ? null : added.LastOrDefault(f => f.Tag == tag) ?? active.LastOrDefault(f => f.Tag == tag);
-
-		public bool ExecutePendingTransactions() => false;
-
-		public void PopBackStack()
-		{
-			PopBackStackImmediate();
-		}
-
-		public void PopBackStack(string name, int flags)
-		{
-			PopBackStackImmediate(name, flags);
-		}
 
 		public bool PopBackStackImmediate()
 		{
@@ -484,8 +447,6 @@ namespace Android.Support.V4.App
 
 		public interface IBackStackEntry : IJavaObject
 		{
-			string Name { get; }
-			int Id { get; }
 		}
 	}
 
@@ -522,22 +483,13 @@ namespace Android.Support.V4.App
 		}
 
 		public string Name { get; private set; }
-		public int Id => index;
 
 		FragmentTransaction Op(OpKind kind, Fragment fragment, int containerId = 0, string tag = null)
 		{
 			Ops.Add(new FragmentOp { Kind = kind, Fragment = fragment, ContainerId = containerId, Tag = tag });
 			return this;
 		}
-
-		public FragmentTransaction Add(int containerViewId, Fragment fragment) => Op(OpKind.Add, fragment, containerViewId);
-		public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op(OpKind.Add, fragment, containerViewId, tag);
-		public FragmentTransaction Add(Fragment fragment, string tag) => Op(OpKind.Add, fragment, 0, tag);
-		public FragmentTransaction Replace(int containerViewId, Fragment fragment) => Op(OpKind.Replace, fragment, containerViewId);
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op(OpKind.Replace, fragment, containerViewId, tag);
-		public FragmentTransaction Remove(Fragment fragment) => Op(OpKind.Remove, fragment);
-		public FragmentTransaction Hide(Fragment fragment) => Op(OpKind.Hide, fragment);
-		public FragmentTransaction Show(Fragment fragment) => Op(OpKind.Show, fragment);
 
 		public FragmentTransaction AddToBackStack(string name)
 		{
@@ -545,10 +497,6 @@ namespace Android.Support.V4.App
 			Name = name;
 			return this;
 		}
-
-		/// <summary>Animations are not shown on the stand-in device.</summary>
-		public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-		public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
 
 		public int Commit()
 		{
@@ -558,12 +506,6 @@ namespace Android.Support.V4.App
 			Screen.OnMainThread(() => index = manager.Run(this));
 			return index;
 		}
-
-		public int CommitAllowingStateLoss() => Commit();
-
-		public void CommitNow() => Commit();
-
-		public void CommitNowAllowingStateLoss() => Commit();
 	}
 }
 
@@ -578,11 +520,6 @@ namespace Android.Support.V4.Widget
 		readonly List<IDrawerListener> listeners = new List<IDrawerListener>();
 		readonly HashSet<View> open = new HashSet<View>();
 
-		public DrawerLayout(Context context)
-			: base(context)
-		{
-		}
-
 		public DrawerLayout(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -594,10 +531,6 @@ namespace Android.Support.V4.Widget
 			if (listener != null)
 				listeners.Add(listener);
 		}
-
-		public void AddDrawerListener(IDrawerListener listener) => listeners.Add(listener);
-
-		public void RemoveDrawerListener(IDrawerListener listener) => listeners.Remove(listener);
 
 		public void OpenDrawer(int gravity) => OpenDrawer(Drawer(gravity));
 
@@ -662,17 +595,12 @@ namespace Android.Support.V4.Widget
 			void OnDrawerClosed(View drawerView);
 			void OnDrawerOpened(View drawerView);
 			void OnDrawerSlide(View drawerView, float slideOffset);
-			void OnDrawerStateChanged(int newState);
 		}
 	}
 
 	/// <summary>A layout the user pulls down to refresh its content (FenleFen.Stubs.Screen.Refresh).</summary>
 	public class SwipeRefreshLayout : ViewGroup
 	{
-		public SwipeRefreshLayout(Context context)
-			: base(context)
-		{
-		}
 
 		public SwipeRefreshLayout(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -699,10 +627,6 @@ namespace Android.Support.V7.Widget
 	/// <summary>A toolbar: title and a navigation button (home, or the drawer toggle).</summary>
 	public class Toolbar : ViewGroup
 	{
-		public Toolbar(Context context)
-			: base(context)
-		{
-		}
 
 		public Toolbar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -771,19 +695,9 @@ namespace Android.Support.V7.App
 			set => toolbar.Title = value;
 		}
 
-		public string Subtitle
-		{
-			get => toolbar.Subtitle;
-			set => toolbar.Subtitle = value;
-		}
-
 		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
 		{
 			toolbar.NavigationShown = showHomeAsUp;
-		}
-
-		public void SetHomeButtonEnabled(bool enabled)
-		{
 		}
 	}
 
@@ -818,11 +732,6 @@ namespace Android.Support.V7.App
 	{
 		readonly DrawerLayout drawerLayout;
 
-		public ActionBarDrawerToggle(Android.App.Activity activity, DrawerLayout drawerLayout, int openDrawerContentDescRes, int closeDrawerContentDescRes)
-			: this(activity, drawerLayout, null, openDrawerContentDescRes, closeDrawerContentDescRes)
-		{
-		}
-
 		public ActionBarDrawerToggle(Android.App.Activity activity, DrawerLayout drawerLayout, Toolbar toolbar, int openDrawerContentDescRes, int closeDrawerContentDescRes)
 		{
 			this.drawerLayout = drawerLayout;
@@ -849,15 +758,6 @@ namespace Android.Support.V7.App
 			SyncState();
 		}
 
-		/// <summary>The home item toggles the drawer.</summary>
-		public virtual bool OnOptionsItemSelected(IMenuItem item)
-		{
-			if (item == null || item.ItemId != Android.Resource.Id.Home || !DrawerIndicatorEnabled)
-				return false;
-			Toggle();
-			return true;
-		}
-
 		void Toggle()
 		{
 			var start = (int)GravityFlags.Start;
@@ -878,10 +778,6 @@ namespace Android.Support.V7.App
 		public virtual void OnDrawerSlide(View drawerView, float slideOffset)
 		{
 		}
-
-		public virtual void OnDrawerStateChanged(int newState)
-		{
-		}
 	}
 }
 
@@ -892,11 +788,6 @@ namespace Android.Support.Design.Widget
 	{
 		readonly MenuBuilder menu = new MenuBuilder();
 		IOnNavigationItemSelectedListener listener;
-
-		public NavigationView(Context context)
-			: base(context)
-		{
-		}
 
 		public NavigationView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -962,10 +853,6 @@ namespace AndroidX.RecyclerView.Widget
 {
 	public class RecyclerView : ViewGroup
 	{
-		public RecyclerView(Context context)
-			: base(context)
-		{
-		}
 
 		public RecyclerView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -986,26 +873,10 @@ namespace AndroidX.RecyclerView.Widget
 
 namespace Google.Android.Material.TextField
 {
-	public class TextInputEditText : EditText
-	{
-		public TextInputEditText(Context context)
-			: base(context)
-		{
-		}
-
-		public TextInputEditText(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
-		}
-	}
 
 	/// <summary>Wraps an edit field with a floating hint and an error text.</summary>
 	public class TextInputLayout : LinearLayout
 	{
-		public TextInputLayout(Context context)
-			: base(context)
-		{
-		}
 
 		public TextInputLayout(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -1014,8 +885,6 @@ namespace Google.Android.Material.TextField
 
 		public string Hint { get; set; }
 		public string Error { get; set; }
-
-		public EditText EditText => Children.OfType<EditText>().FirstOrDefault();
 
 		internal override void ApplyLayoutAttributes()
 		{

@@ -15,14 +15,12 @@ namespace MvvmCross.Platform.IoC
 	public interface IMvxIoCProvider
 	{
 		bool CanResolve(Type type);
-		object Resolve(Type type);
 		T Resolve<T>() where T : class;
 		bool TryResolve<T>(out T resolved) where T : class;
 		T IoCConstruct<T>() where T : class;
 		object IoCConstruct(Type type);
 		void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
 		void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class;
-		void RegisterType(Type from, Type to);
 		void RegisterSingleton<TInterface>(TInterface instance) where TInterface : class;
 		void RegisterSingleton<TInterface>(Func<TInterface> constructor) where TInterface : class;
 		void RegisterSingleton(Type type, Func<object> constructor);
@@ -154,16 +152,12 @@ namespace MvvmCross.Platform
 
 		public static T Resolve<T>() where T : class => IoCProvider.Resolve<T>();
 		public static bool CanResolve<T>() where T : class => IoCProvider.CanResolve(typeof(T));
-		public static bool TryResolve<T>(out T resolved) where T : class => IoCProvider.TryResolve(out resolved);
 		public static void RegisterSingleton<T>(T instance) where T : class => IoCProvider.RegisterSingleton(instance);
 		public static void RegisterSingleton<T>(Func<T> constructor) where T : class => IoCProvider.RegisterSingleton(constructor);
-		public static void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom => IoCProvider.RegisterType<TFrom, TTo>();
 		public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TInterface : class where TType : class, TInterface
 			=> IoCProvider.LazyConstructAndRegisterSingleton<TInterface, TType>();
-		public static T IocConstruct<T>() where T : class => IoCProvider.IoCConstruct<T>();
 
 		public static void Error(string message, params object[] args) => Console.Error.WriteLine("mvx: " + (args.Length > 0 ? string.Format(message, args) : message));
-		public static void Trace(string message, params object[] args) { }
 	}
 }
 

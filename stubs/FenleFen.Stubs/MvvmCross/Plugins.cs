@@ -30,11 +30,6 @@ namespace MvvmCross.Platform.Plugins
 	{
 		public virtual void Run() => new TPlugin().EnsureLoaded();
 	}
-
-	public abstract class MvxPluginLoader : IMvxPluginLoader
-	{
-		public abstract void EnsureLoaded();
-	}
 }
 
 namespace MvvmCross.Plugins.Messenger
@@ -49,7 +44,7 @@ namespace MvvmCross.Plugins.Messenger
 		public object Sender { get; }
 	}
 
-	public enum MvxReference { Weak, Strong }
+	public enum MvxReference { Weak }
 
 	public sealed class MvxSubscriptionToken : IDisposable
 	{
@@ -159,8 +154,6 @@ namespace MvvmCross.Plugins.JsonLocalization
 
 	public interface IMvxTextProviderBuilder
 	{
-		IMvxTextProvider TextProvider { get; }
-		void LoadResources(string whichLocalisationFolder);
 	}
 
 	/// <summary>Texts from JSON files (one object of key → text per file) under the assets' resource folder.</summary>

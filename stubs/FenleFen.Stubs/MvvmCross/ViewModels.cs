@@ -90,7 +90,6 @@ namespace MvvmCross.Core.ViewModels
 
 	public interface IMvxAsyncCommand : IMvxCommand
 	{
-		Task ExecuteAsync(object parameter = null);
 	}
 
 	public class MvxCommandBase
@@ -217,7 +216,6 @@ namespace MvvmCross.Core.ViewModels
 
 	public interface IMvxViewModel<TParameter> : IMvxViewModel
 	{
-		void Prepare(TParameter parameter);
 	}
 
 	public interface IMvxViewModelResult<TResult> : IMvxViewModel
@@ -287,7 +285,6 @@ namespace MvvmCross.ViewModels
 
 		public Type ViewModelType { get; set; }
 		public IMvxViewModel ViewModelInstance { get; set; }
-		public IDictionary<string, string> PresentationValues { get; set; }
 	}
 
 	public interface IMvxViewModelLoader

@@ -4,8 +4,6 @@ namespace Fusillade
 	public enum Priority
 	{
 		Explicit,
-		UserInitiated,
-		Background,
-		Speculative
+		UserInitiated
 	}
 }

@@ -48,18 +48,6 @@ namespace Xamarin.Essentials
 			return Task.CompletedTask;
 		}
 
-		public static bool Remove(string key)
-		{
-			lock (fileLock)
-			{
-				var values = Load();
-				if (!values.Remove(key))
-					return false;
-				Save(values);
-				return true;
-			}
-		}
-
 		public static void RemoveAll()
 		{
 			lock (fileLock)
@@ -81,11 +69,6 @@ namespace Xamarin.Essentials
 				action();
 				return Task.FromResult(true);
 			});
-		}
-
-		public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
-		{
-			return Invoke(() => Task.FromResult(func()));
 		}
 
 		public static Task InvokeOnMainThreadAsync(Func<Task> funcTask)
