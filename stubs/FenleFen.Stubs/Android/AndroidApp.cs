@@ -364,11 +364,6 @@ namespace Android.App
 		public Activity Activity { get; private set; }
 		public Context Context => Activity;
 		public View View { get; private set; }
-		public string Tag { get; private set; }
-
-		public virtual void OnCreate(Bundle savedInstanceState)
-		{
-		}
 
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 

@@ -245,7 +245,6 @@ namespace Android.Content.PM
 {
 	public enum ComponentEnabledState
 	{
-		Default = 0,
 		Enabled = 1,
 		Disabled = 2
 	}
@@ -301,15 +300,6 @@ namespace Android.Content.Res
 		}
 
 		public DisplayMetrics DisplayMetrics => DisplayMetrics.ForDevice(false);
-
-		public string GetString(int id)
-		{
-			var name = AppResources.Name("string", id);
-			var text = name == null ? null : AppResources.GetString(name);
-			if (text == null)
-				throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
-			return text;
-		}
 
 		public Color GetColor(int id)
 		{

@@ -21,11 +21,6 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public Color(int r, int g, int b)
-			: this(r, g, b, 255)
-		{
-		}
-
 		public Color(int r, int g, int b, int a)
 		{
 			argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255);
@@ -62,7 +57,6 @@ namespace Android.Graphics
 
 		public int Width { get; }
 		public int Height { get; }
-		public bool IsRecycled { get; private set; }
 
 		internal byte[] Encoded { get; }
 		internal ImageHeader Header { get; }

@@ -28,12 +28,6 @@ namespace Android.OS
 		{
 		}
 
-		public Bundle(Bundle other)
-		{
-			PutAll(other);
-		}
-		public bool ContainsKey(string key) => values.ContainsKey(key);
-
 		public void PutAll(Bundle other)
 		{
 			if (other != null)
@@ -42,14 +36,9 @@ namespace Android.OS
 		}
 
 		public void PutString(string key, string value) => values[key] = value;
-		public void PutInt(string key, int value) => values[key] = value;
-		public void PutLong(string key, long value) => values[key] = value;
-		public void PutBoolean(string key, bool value) => values[key] = value;
 		public void PutParcelable(string key, IParcelable value) => values[key] = value;
 
 		public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
-		public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
 
 		internal object Get(string key) => values.TryGetValue(key, out var v) ? v : null;
 		internal void Put(string key, object value) => values[key] = value;
@@ -80,12 +69,6 @@ namespace Android.OS
 
 	/// <summary>The device's main thread loop (Device.MainThread).</summary>
 	public class Looper : Java.Lang.Object
-	{
-		public static Looper MainLooper { get; } = new Looper();
-	}
-
-	/// <summary>Posts work to the device's main thread.</summary>
-	public class Handler : Java.Lang.Object
 	{
 	}
 }
@@ -312,16 +295,6 @@ namespace Android.Webkit
 			for (int i = 0; i < Table.GetLength(0); i++)
 				if (Table[i, 0] == extension.ToLowerInvariant())
 					return Table[i, 1];
-			return null;
-		}
-
-		public string GetExtensionFromMimeType(string mimeType)
-		{
-			if (string.IsNullOrEmpty(mimeType))
-				return null;
-			for (int i = 0; i < Table.GetLength(0); i++)
-				if (Table[i, 1] == mimeType.ToLowerInvariant())
-					return Table[i, 0];
 			return null;
 		}
 

@@ -578,11 +578,6 @@ namespace Android.Views.InputMethods
 		None = 0
 	}
 
-	[Flags]
-	public enum ShowFlags
-	{
-	}
-
 	/// <summary>The device's soft keyboard.</summary>
 	public class InputMethodManager : Java.Lang.Object
 	{

@@ -90,11 +90,6 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-		public EditText(Context context)
-			: base(context)
-		{
-			Focusable = true;
-		}
 
 		public EditText(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -211,10 +206,6 @@ namespace Android.Widget
 
 	public class ImageView : View
 	{
-		public ImageView(Context context)
-			: base(context)
-		{
-		}
 
 		public ImageView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -323,11 +314,6 @@ namespace Android.Widget
 	public class ProgressBar : View
 	{
 		int progress;
-
-		public ProgressBar(Context context)
-			: base(context)
-		{
-		}
 
 		public ProgressBar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
@@ -443,8 +429,6 @@ namespace Android.Widget
 		public abstract Java.Lang.Object GetItem(int position);
 		public abstract long GetItemId(int position);
 		public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-		public event EventHandler DataSetChanged;
 	}
 
 	public enum ChoiceMode
@@ -546,11 +530,6 @@ namespace Android.Widget
 	{
 		readonly HashSet<int> checkedPositions = new HashSet<int>();
 
-		protected AbsListView(Context context)
-			: base(context)
-		{
-		}
-
 		protected AbsListView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -600,21 +579,6 @@ namespace Android.Widget
 			base.ApplyLayoutAttributes();
 			if (Attributes.TryGetValue("android:choiceMode", out var mode))
 				ChoiceMode = mode == "singleChoice" ? ChoiceMode.Single : mode == "multipleChoice" ? ChoiceMode.Multiple : ChoiceMode.None;
-		}
-	}
-
-	public enum ToastLength
-	{
-	}
-
-	/// <summary>A short message over the screen: shown through the device (Device.Show("toast", text)).</summary>
-	public class Toast : Java.Lang.Object
-	{
-		readonly string text;
-
-		Toast(string text)
-		{
-			this.text = text;
 		}
 	}
 }

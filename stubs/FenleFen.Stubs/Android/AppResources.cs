@@ -20,8 +20,6 @@ namespace FenleFen.Stubs
 			{ "dimen", "Dimension" }, { "bool", "Boolean" }, { "integer", "Integer" }, { "array", "Array" }, { "xml", "Xml" }
 		};
 
-		public static IEnumerable<string> Kinds => KindClasses.Keys;
-
 		static readonly object gate = new object();
 		static Type resourceClass;
 		static Dictionary<string, Dictionary<string, int>> ids;
@@ -270,16 +268,6 @@ namespace FenleFen.Stubs
 			if (value != null && value.StartsWith("@string/"))
 				return GetString(value.Substring(8)) ?? value;
 			return value;
-		}
-
-		/// <summary>The name of a style (as in values/styles.xml) from its Resource.Style id.</summary>
-		internal static string StyleName(int id)
-		{
-			var field = Name("style", id);
-			if (field == null)
-				return null;
-			LoadValues();
-			return styles.Keys.FirstOrDefault(s => s.Replace('.', '_') == field) ?? field;
 		}
 
 		/// <summary>The value an attribute has in a style or the styles it inherits; null when none sets it.</summary>

@@ -610,15 +610,6 @@ namespace Android.Support.V4.Widget
 		public bool Refreshing { get; set; }
 
 		public event EventHandler Refresh;
-
-		/// <summary>The pull gesture: shows the indicator and raises Refresh.</summary>
-		internal void PerformRefresh()
-		{
-			if (!Enabled || Refreshing)
-				return;
-			Refreshing = true;
-			Refresh?.Invoke(this, EventArgs.Empty);
-		}
 	}
 }
 
@@ -634,7 +625,6 @@ namespace Android.Support.V7.Widget
 		}
 
 		public string Title { get; set; }
-		public string Subtitle { get; set; }
 
 		public event EventHandler<NavigationClickEventArgs> NavigationClick;
 

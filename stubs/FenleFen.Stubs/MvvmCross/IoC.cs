@@ -16,8 +16,6 @@ namespace MvvmCross.Platform.IoC
 	{
 		bool CanResolve(Type type);
 		T Resolve<T>() where T : class;
-		bool TryResolve<T>(out T resolved) where T : class;
-		T IoCConstruct<T>() where T : class;
 		object IoCConstruct(Type type);
 		void RegisterType<TFrom, TTo>() where TFrom : class where TTo : class, TFrom;
 		void RegisterType<TInterface>(Func<TInterface> constructor) where TInterface : class;
@@ -48,14 +46,6 @@ namespace MvvmCross.Platform.IoC
 		}
 
 		public T Resolve<T>() where T : class => (T)Resolve(typeof(T));
-
-		public bool TryResolve<T>(out T resolved) where T : class
-		{
-			resolved = CanResolve(typeof(T)) ? Resolve<T>() : null;
-			return resolved != null;
-		}
-
-		public T IoCConstruct<T>() where T : class => (T)IoCConstruct(typeof(T));
 
 		/// <summary>Uses the constructor with the most parameters; each is resolved, or takes its default when optional.</summary>
 		public object IoCConstruct(Type type)
