@@ -233,7 +233,6 @@ namespace Android.Content
 	/// <summary>No activity, of this app or another, handles the intent.</summary>
 	public class ActivityNotFoundException : Exception
 	{
-
 		public ActivityNotFoundException(string message)
 			: base(message)
 		{

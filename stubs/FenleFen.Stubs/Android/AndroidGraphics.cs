@@ -21,11 +21,6 @@ namespace Android.Graphics
 			this.argb = argb;
 		}
 
-		public Color(int r, int g, int b, int a)
-		{
-			argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255);
-		}
-
 		public static implicit operator int(Color color) => color.argb;
 
 		public override string ToString() => "#" + ((uint)argb).ToString("X8", CultureInfo.InvariantCulture);

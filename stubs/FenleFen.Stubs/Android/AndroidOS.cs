@@ -66,11 +66,6 @@ namespace Android.OS
 	{
 		public static string DirectoryDownloads => "Download";
 	}
-
-	/// <summary>The device's main thread loop (Device.MainThread).</summary>
-	public class Looper : Java.Lang.Object
-	{
-	}
 }
 
 namespace Android.Net

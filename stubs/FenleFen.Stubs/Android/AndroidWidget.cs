@@ -90,7 +90,6 @@ namespace Android.Widget
 
 	public class EditText : TextView
 	{
-
 		public EditText(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -187,7 +186,6 @@ namespace Android.Widget
 	/// <summary>A radio button: a tap checks it (never unchecks it); its RadioGroup unchecks the others.</summary>
 	public class RadioButton : CompoundButton
 	{
-
 		public RadioButton(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -206,7 +204,6 @@ namespace Android.Widget
 
 	public class ImageView : View
 	{
-
 		public ImageView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -278,7 +275,6 @@ namespace Android.Widget
 
 	public class RadioGroup : LinearLayout
 	{
-
 		public RadioGroup(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -342,7 +338,6 @@ namespace Android.Widget
 
 	public class SeekBar : ProgressBar
 	{
-
 		public SeekBar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -440,11 +435,6 @@ namespace Android.Widget
 
 	public abstract class AdapterView : ViewGroup
 	{
-		protected AdapterView(Context context)
-			: base(context)
-		{
-		}
-
 		protected AdapterView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -564,7 +554,6 @@ namespace Android.Widget
 
 	public class ListView : AbsListView
 	{
-
 		public ListView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{

@@ -16,7 +16,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using Google.Android.Material.TextField;
 using AndroidUri = Android.Net.Uri;
 
 namespace FenleFen.Stubs
@@ -446,7 +445,7 @@ namespace FenleFen.Stubs
 
 		static string TextOf(View view) => view is TextView text ? text.Text : view is Toolbar toolbar ? toolbar.Title : null;
 
-		static string HintOf(View view) => view is TextView text ? text.Hint : view is TextInputLayout layout ? layout.Hint : null;
+		static string HintOf(View view) => view is TextView text ? text.Hint : null;
 
 		/// <summary>A view the user sees: by its id name, else by its text (then ignoring case, then by hint).</summary>
 		public static View Find(string idOrText)
@@ -731,10 +730,8 @@ namespace FenleFen.Stubs
 			if (!string.IsNullOrEmpty(text))
 				parts.Add("\"" + Shorten(text) + "\"");
 			var hint = HintOf(view);
-			if (!string.IsNullOrEmpty(hint) && (view is EditText || view is TextInputLayout || string.IsNullOrEmpty(text)))
+			if (!string.IsNullOrEmpty(hint) && (view is EditText || string.IsNullOrEmpty(text)))
 				parts.Add("hint=\"" + Shorten(hint) + "\"");
-			if (view is TextInputLayout layout && !string.IsNullOrEmpty(layout.Error))
-				parts.Add("error=\"" + Shorten(layout.Error) + "\"");
 			if (view is ImageView image)
 				parts.Add("<" + (image.ImageDescription ?? "empty") + ">");
 			if (view is Toolbar toolbar && toolbar.NavigationShown)
@@ -743,8 +740,6 @@ namespace FenleFen.Stubs
 				parts.Add("(disabled)");
 			if (view is CompoundButton button && button.Checked)
 				parts.Add("(checked)");
-			if (view is SwipeRefreshLayout refresh && refresh.Refreshing)
-				parts.Add("(refreshing)");
 			var worth = id != null || !string.IsNullOrEmpty(text) || !string.IsNullOrEmpty(hint) || view is AdapterView || view is ImageView;
 			return worth ? string.Join(" ", parts) : null;
 		}

@@ -1,4 +1,4 @@
-// Stand-in for the Android Support library, AndroidX and Material parts the app uses: fragments with their manager and back stack, FragmentActivity/AppCompatActivity with the support action bar, Toolbar, DrawerLayout with its toggle, NavigationView, SwipeRefreshLayout, FileProvider, RecyclerView.ViewHolder and the Material text fields.
+// Stand-in for the Android Support library, AndroidX and Material parts the app uses: fragments with their manager and back stack, FragmentActivity/AppCompatActivity with the support action bar, Toolbar, DrawerLayout with its toggle, NavigationView, FileProvider and RecyclerView.ViewHolder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -597,20 +597,6 @@ namespace Android.Support.V4.Widget
 			void OnDrawerSlide(View drawerView, float slideOffset);
 		}
 	}
-
-	/// <summary>A layout the user pulls down to refresh its content (FenleFen.Stubs.Screen.Refresh).</summary>
-	public class SwipeRefreshLayout : ViewGroup
-	{
-
-		public SwipeRefreshLayout(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
-		}
-
-		public bool Refreshing { get; set; }
-
-		public event EventHandler Refresh;
-	}
 }
 
 namespace Android.Support.V7.Widget
@@ -618,7 +604,6 @@ namespace Android.Support.V7.Widget
 	/// <summary>A toolbar: title and a navigation button (home, or the drawer toggle).</summary>
 	public class Toolbar : ViewGroup
 	{
-
 		public Toolbar(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -843,7 +828,6 @@ namespace AndroidX.RecyclerView.Widget
 {
 	public class RecyclerView : ViewGroup
 	{
-
 		public RecyclerView(Context context, IAttributeSet attrs)
 			: base(context, attrs)
 		{
@@ -857,30 +841,6 @@ namespace AndroidX.RecyclerView.Widget
 			}
 
 			public View ItemView { get; }
-		}
-	}
-}
-
-namespace Google.Android.Material.TextField
-{
-
-	/// <summary>Wraps an edit field with a floating hint and an error text.</summary>
-	public class TextInputLayout : LinearLayout
-	{
-
-		public TextInputLayout(Context context, IAttributeSet attrs)
-			: base(context, attrs)
-		{
-		}
-
-		public string Hint { get; set; }
-		public string Error { get; set; }
-
-		internal override void ApplyLayoutAttributes()
-		{
-			base.ApplyLayoutAttributes();
-			if (Attributes.TryGetValue("android:hint", out var hint))
-				Hint = AppResources.Text(hint);
 		}
 	}
 }
