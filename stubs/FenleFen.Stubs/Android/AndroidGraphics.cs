@@ -81,7 +81,6 @@ namespace Android.Graphics
 
 		public enum CompressFormat
 		{
-			Jpeg,
 			Png
 		}
 	}
@@ -179,18 +178,6 @@ namespace Android.Graphics.Drawables
 		{
 			ColorFilter = color;
 		}
-	}
-
-	public class BitmapDrawable : Drawable
-	{
-		public BitmapDrawable(Bitmap bitmap)
-		{
-			Bitmap = bitmap;
-		}
-
-		public Bitmap Bitmap { get; }
-
-		public override string ToString() => Bitmap?.ToString();
 	}
 
 	/// <summary>A drawable of the app's resources, e.g. "@drawable/logo".</summary>

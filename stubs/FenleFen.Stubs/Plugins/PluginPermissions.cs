@@ -9,7 +9,6 @@ namespace Plugin.Permissions.Abstractions
 {
 	public enum Permission
 	{
-		Unknown,
 		Camera,
 		Storage
 	}
@@ -17,9 +16,7 @@ namespace Plugin.Permissions.Abstractions
 	public enum PermissionStatus
 	{
 		Denied,
-		Disabled,
 		Granted,
-		Restricted,
 		Unknown
 	}
 
