@@ -358,7 +358,7 @@ namespace Android.App
 		}
 	}
 
-	/// <summary>A framework dialog fragment: shown over an activity by Show(activity, tag), its view built by OnCreateView.</summary>
+	/// <summary>A framework dialog fragment (base of the fingerprint dialog): its view built by OnCreateView; Dismiss takes it off the screen.</summary>
 	public class DialogFragment : Java.Lang.Object
 	{
 		public Activity Activity { get; private set; }

@@ -1,4 +1,4 @@
-// Stand-in for Android.OS, Android.Net, Android.Util, Android.Text and Android.Webkit: bundles, the build info, the main-thread handler, URIs, logging, metrics and the MIME type table.
+// Stand-in for Android.OS, Android.Net, Android.Util, Android.Text and Android.Webkit: bundles, the build info, URIs, logging, metrics and the MIME type table.
 using System;
 using System.Collections.Generic;
 using System.Linq;

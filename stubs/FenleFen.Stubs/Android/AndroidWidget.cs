@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget: text fields, buttons, check boxes, images, layouts, lists with adapters, progress and seek bars, and toasts (shown through the device).
+// Stand-in for Android.Widget: text fields, buttons, check boxes, images, layouts, lists with adapters, progress and seek bars.
 using System;
 using System.Collections.Generic;
 using Android.Content;
