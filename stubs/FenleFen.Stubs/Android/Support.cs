@@ -444,10 +444,6 @@ namespace Android.Support.V4.App
 					return true;
 			return false;
 		}
-
-		public interface IBackStackEntry : IJavaObject
-		{
-		}
 	}
 
 	internal enum OpKind
@@ -469,7 +465,7 @@ namespace Android.Support.V4.App
 	}
 
 	/// <summary>A set of fragment changes, carried out at once on Commit; with AddToBackStack, Back undoes them.</summary>
-	public class FragmentTransaction : Java.Lang.Object, FragmentManager.IBackStackEntry
+	public class FragmentTransaction : Java.Lang.Object
 	{
 		readonly FragmentManager manager;
 		internal readonly List<FragmentOp> Ops = new List<FragmentOp>();
