@@ -1,7 +1,6 @@
 // Stand-in for Android.App (the application, activities with their lifecycle driven by FenleFen.Stubs.Screen, the manifest attributes, framework dialog fragments) and the framework's Android.Resource ids.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using Android.Content;
 using Android.Content.PM;
@@ -9,7 +8,6 @@ using Android.Content.Res;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
 using FenleFen.Stubs;
 
@@ -104,7 +102,6 @@ namespace Android.App
 			void OnActivityResumed(Activity activity);
 			void OnActivityPaused(Activity activity);
 			void OnActivityStopped(Activity activity);
-			void OnActivitySaveInstanceState(Activity activity, Bundle outState);
 			void OnActivityDestroyed(Activity activity);
 		}
 	}

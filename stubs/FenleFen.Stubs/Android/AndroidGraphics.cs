@@ -7,8 +7,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using Android.Graphics.Drawables;
-using FenleFen.Stubs;
 
 namespace Android.Graphics
 {

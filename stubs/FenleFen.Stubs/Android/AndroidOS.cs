@@ -1,8 +1,6 @@
 // Stand-in for Android.OS, Android.Net, Android.Util, Android.Text and Android.Webkit: bundles, the build info, URIs, logging, metrics and the MIME type table.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using FenleFen.Stubs;
 
 namespace Android.OS
 {

@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Util;
-using Android.Views.InputMethods;
 using Android.Widget;
 using FenleFen.Stubs;
 
