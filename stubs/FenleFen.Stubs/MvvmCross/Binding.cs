@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
@@ -344,8 +343,6 @@ namespace MvvmCross.Binding.Droid.Views
 	/// <summary>A list whose rows are the item template (local:MvxItemTemplate) bound to each item of ItemsSource.</summary>
 	public class MvxListView : ListView
 	{
-		IEnumerable itemsSource;
-
 		public MvxListView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			Adapter = new MvxAdapter(this);
@@ -353,25 +350,13 @@ namespace MvvmCross.Binding.Droid.Views
 			base.ItemLongClick += (s, e) => Run(ItemLongClick, e.Position);
 		}
 
-		public IEnumerable ItemsSource
-		{
-			get => itemsSource;
-			set
-			{
-				if (itemsSource is INotifyCollectionChanged old)
-					old.CollectionChanged -= Changed;
-				itemsSource = value;
-				if (itemsSource is INotifyCollectionChanged changing)
-					changing.CollectionChanged += Changed;
-			}
-		}
-
-		void Changed(object sender, NotifyCollectionChangedEventArgs e) { }
+		/// <summary>The rows are read afresh each time the list is drawn, so a changing collection shows as it is.</summary>
+		public IEnumerable ItemsSource { get; set; }
 
 		public new ICommand ItemClick { get; set; }
 		public new ICommand ItemLongClick { get; set; }
 
-		public List<object> Items => itemsSource?.Cast<object>().ToList() ?? new List<object>();
+		public List<object> Items => ItemsSource?.Cast<object>().ToList() ?? new List<object>();
 
 		void Run(ICommand command, int position)
 		{
