@@ -64,9 +64,9 @@ namespace FenleFen.Core
 		
 		protected override string Convert (int value, Type targetType, object parameter, CultureInfo culture)
 		{
-			// Codes 100 to 152 are shown as they are. For example, 105 gives "Week 105".
+			// Codes 100 to 152 are week numbers plus 100. For example, 105 gives "Week 5".
 			if (value >= 100 && value < 153)
-				return $"Week {value}";
+				return $"Week {value - 100}";
 
 			// Any other code gives an empty string rather than an exception.
 			return periodes.ContainsKey(value)

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using FenleFen.Stubs;
 using Xunit;
@@ -80,9 +82,31 @@ namespace FenleFen.Tests
 		}
 
 		[Fact]
+		public void AgreementsWithoutAFileNameOrWithAWeekPeriodAreListed()
+		{
+			lock (Portal.State)
+			{
+				Agreement(101, "42").Document = null;
+				Agreement(101, "43").Periode = 105;
+			}
+			var list = OpenApprovals();
+			Assert.Contains("#0: Aangifte omzetbelasting Week 5 2025\n", list);
+			Assert.Contains("#1: Jaarrekening heel jaar 2024\n", list);
+
+			var detail = Phone.Item("lstAgreements", 1);
+			Assert.Contains("#0: Rapport | jaarrekening-2024.pdf\n        #1: Bijlagen | notulen-ava-2025.txt\n", detail);
+		}
+
+		[Fact]
 		public void WithSmsConfirmationTheCodeIsRequestedAndChecked()
 		{
 			SignIn("jansen", "Welkom01");
+			// The list left for the dashboard still hears of the changes the next one makes.
+			Phone.Tap("menu_aproval");
+			Phone.Tap("menu_dashboard");
+			var log = new StringWriter();
+			var stderr = Console.Error;
+			Console.SetError(log);
 			Phone.Tap("btnOtherClient");
 			Phone.Item("lstClients", 1);
 			Phone.Tap("menu_aproval");
@@ -96,6 +120,8 @@ namespace FenleFen.Tests
 			Assert.True(Shown("toast: De SMS-code is verstuurd."));
 			Phone.Type("txtCode", Portal.LastSmsCode);
 			Assert.Contains("De documenten zijn verzonden.", Phone.Tap("btnSend"));
+			Console.SetError(stderr);
+			Assert.DoesNotContain("Exception", log.ToString());
 
 			var payroll = Agreement(102, "45");
 			Assert.Equal(("rejected", "Bedrag klopt niet"), (payroll.Status, payroll.Remark));

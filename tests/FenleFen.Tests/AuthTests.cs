@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using FenleFen.Stubs;
 using Xunit;
 
@@ -75,6 +76,21 @@ namespace FenleFen.Tests
 			Assert.Contains("dialog: [alert]", screen);
 			Assert.Contains("internet", screen);
 			Assert.Empty(Portal.State.AccessCodes);
+		}
+
+		[Fact]
+		public void AnUnreachablePortalLeavesTheLoginButtonsUsable()
+		{
+			SignIn();
+			Start();
+			Task.Run(Portal.StopAsync).Wait();
+			Phone.Type("txtPin", "12345");
+			Assert.Contains("[btnLogin] Button \"Inloggen\"\n", Phone.Tap("btnLogin"));
+
+			Phone = DeviceRunner.Phone.Start(DataFolder + "-new", Portal.BaseUrl);
+			Phone.Type("txtUsername", "devries");
+			Phone.Type("txtPassword", "Geheim02");
+			Assert.Contains("[btnLogin] Button \"Verbinden\"\n", Phone.Tap("btnLogin"));
 		}
 
 		[Fact]

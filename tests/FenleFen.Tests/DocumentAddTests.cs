@@ -62,6 +62,26 @@ namespace FenleFen.Tests
 		}
 
 		[Fact]
+		public void AFailedPdfUploadIsShownAndThePictureStaysForTheRetry()
+		{
+			OpenForm();
+			Phone.Tap("btnSelectPicture");
+			Phone.Pick(Photo);
+			Phone.Tap("rbPdf");
+			Phone.Type("txtFilename", "scan");
+			lock (Portal.State)
+				Portal.State.Company(103).Folders.Single(f => f.Id == "root").Writable = false;
+
+			Assert.Contains("dialog: [alert]  Uploaden mislukt: Geen uploadrecht", Phone.Tap("btnUpload"));
+			Phone.Ok();
+			lock (Portal.State)
+				Portal.State.Company(103).Folders.Single(f => f.Id == "root").Writable = true;
+			Phone.Tap("rbImage");
+			Assert.Contains("#2: scan.jpg", Phone.Tap("btnUpload"));
+			Assert.Equal(File.ReadAllBytes(Photo), Uploaded("scan.jpg"));
+		}
+
+		[Fact]
 		public void ARefusedPermissionGivesTheAlert()
 		{
 			OpenForm();

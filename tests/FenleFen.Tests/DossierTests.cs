@@ -66,7 +66,7 @@ namespace FenleFen.Tests
 		}
 
 		[Fact]
-		public void AFileThePortalNoLongerHasIsOnlyLogged()
+		public void AFileThePortalNoLongerHasIsLoggedAndShown()
 		{
 			OpenDossier();
 			Phone.Item("lstDossier", 0);
@@ -80,7 +80,7 @@ namespace FenleFen.Tests
 
 			Assert.Contains("mvx: Document Not Found", log.ToString());
 			Assert.Contains("#1: bankafschrift-januari.pdf", screen);
-			Assert.DoesNotContain("dialog:", screen);
+			Assert.Contains("dialog: [alert] File Document Not Found", screen);
 			Assert.DoesNotContain(Device.Events, e => e.StartsWith("open:"));
 			Assert.False(Directory.Exists(Downloads));
 		}
@@ -119,6 +119,12 @@ namespace FenleFen.Tests
 			var files = Path.Combine(DataFolder, "files", ".local", "share");
 			Assert.Contains($"share: */* {files}/bon-kantoorartikelen.png {files}/factuur-2024-001.pdf", Device.Events);
 			Assert.Equal(PortalBytes("factuur-2024-001.pdf"), File.ReadAllBytes(Path.Combine(files, "factuur-2024-001.pdf")));
+
+			// A file gone from the portal stops the download: it is reported and nothing is shared.
+			lock (Portal.State)
+				Portal.State.Company(101).Documents.RemoveAll(d => d.Name == "factuur-2024-001.pdf");
+			Assert.Contains("Document Not Found", Phone.Menu("DocumentShare"));
+			Assert.Single(Device.Events, e => e.StartsWith("share:"));
 		}
 	}
 }

@@ -38,6 +38,18 @@ namespace FenleFen.Tests
 		}
 
 		[Fact]
+		public void AClientWithoutAModuleListCanBeChosen()
+		{
+			lock (Portal.State)
+				Portal.State.Company(102).Modules = null;
+			SignIn("jansen", "Welkom01");
+			Phone.Tap("btnOtherClient");
+
+			Assert.Contains("[txtClient] TextView \"Jansen Holding B.V.\"", Phone.Item("lstClients", 1));
+			Assert.DoesNotContain("nav: [menu_aproval]", Phone.Menu("home"));
+		}
+
+		[Fact]
 		public void AnExpiredSessionLeadsToThePinScreen()
 		{
 			SignIn();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using FenleFen.Stubs;
 using PortalServer;
 using Xunit;
@@ -73,6 +74,19 @@ namespace FenleFen.Tests
 			Assert.Contains("[txtOffice] TextView \"Kantoor Amersfoort\"", screen);
 			Assert.Contains("[txtAddressLine1] TextView \"Hof 12\"", screen);
 			Assert.Contains("[txtPhone] TextView \"033-7654321\"", screen);
+		}
+
+		[Fact]
+		public void WithoutBasicInfoTheContactScreenOpensWithoutAddress()
+		{
+			SignIn();
+			foreach (var stored in Directory.GetFiles(DataFolder, "basicinfo.json", SearchOption.AllDirectories))
+				File.Delete(stored);
+			Task.Run(Portal.StopAsync).Wait();
+
+			Assert.StartsWith("MainActivity: MenuFragment, ContactFragment", Phone.Tap("menu_contact"));
+			Phone.Tap("address");
+			Assert.DoesNotContain(Device.Events, e => e.StartsWith("map:"));
 		}
 	}
 }

@@ -65,9 +65,9 @@ namespace FenleFen.Tests
 		}
 
 		[Fact]
-		public async Task CredentialsGoAsQueryAndARefusalBecomesLoginFailed()
+		public async Task ThePasswordGoesInThePostedFormAndARefusalBecomesLoginFailed()
 		{
-			using var portal = new Listener(r => r.QueryString["password"] == "geheim"
+			using var portal = new Listener(r => r.QueryString["username"] == "jan"
 				? (200, "{\"access_code\":\"ac-1\",\"sms_required\":\"1\"}")
 				: (403, "{\"error\":\"Onbekende gebruiker\"}"));
 			var service = new AuthenticationService(new AuthenticationClient(new WebApiClient(portal.Url, null)));
@@ -75,9 +75,9 @@ namespace FenleFen.Tests
 			var result = await service.Login("jan", "geheim");
 			Assert.Equal("ac-1", result.AccessCode);
 			Assert.True(result.SMSRequired);
-			Assert.Matches(@"^GET /rest\.php5\?unique_device_id=[0-9a-f-]{36}&username=jan&app_identifier=fenlefen-app&password=geheim ", portal.Requests[0]);
+			Assert.Matches(@"^POST /rest\.php5\?unique_device_id=[0-9a-f-]{36}&username=jan&app_identifier=fenlefen-app password=geheim$", portal.Requests[0]);
 
-			await Assert.ThrowsAsync<LoginFailedException>(() => service.Login("jan", "fout"));
+			await Assert.ThrowsAsync<LoginFailedException>(() => service.Login("piet", "geheim"));
 		}
 
 		[Fact]

@@ -7,7 +7,7 @@ using System.Threading;
 namespace FenleFen
 {
     /// <summary>
-    /// Native handler that replaces any send failure with one generic exception.
+    /// Native handler that wraps any send failure but a cancellation in one generic exception.
     /// </summary>
     public class NativeDebugMessageHandler : ModernHttpClient.NativeMessageHandler
     {
@@ -29,10 +29,10 @@ namespace FenleFen
                 // caller's context.
                 return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
             }
-            catch(Exception)
+            catch(Exception ex) when (!(ex is OperationCanceledException))
             {
-                // Connection error e.g. no internet
-                throw new Exception("Network connection failure");
+                // Connection error e.g. no internet; the original stays as the inner exception.
+                throw new Exception("Network connection failure", ex);
             }
         }
     }

@@ -57,7 +57,8 @@ namespace FenleFen.Core.File
         }
 
         /// <summary>
-        /// A null result or null bytes means nothing is opened and the user is not told.
+        /// A null result or null bytes means nothing is opened and the user is not told; a failed
+        /// download is shown.
         /// </summary>
         async Task openFile(DossierFile file)
         {
@@ -84,14 +85,15 @@ namespace FenleFen.Core.File
             }
             catch (Exception ex)
             {
-                // Any other failure is only logged and swallowed, so the caller sees success.
+                // Any other failure is logged and shown the same way, then swallowed.
                 Mvx.Error(ex.Message);
+                await ShowAlert(ex.Message, "File", "OK");
             }
         }
 
         /// <summary>
         /// Returns whatever StoreFile returned, one entry per stored file. An empty list gives an
-        /// empty result.
+        /// empty result; a failed download throws.
         /// </summary>
         public async Task<List<string>> DownloadFiles(List<DossierFile> files)
         {
@@ -101,7 +103,7 @@ namespace FenleFen.Core.File
             {
                 UserDialogs.Instance.ShowLoading("Downloaden bestanden");
 
-                // The first exception stops the loop. Files stored before it are still returned.
+                // The first exception stops the loop and is passed on to the caller.
                 foreach (var file in files)
                 {
                     var fileDataResult = await fileService.GetDocumentBytesAsync(file.DocumentUri, Priority.UserInitiated);
@@ -119,6 +121,7 @@ namespace FenleFen.Core.File
             catch (Exception ex)
             {
                 Mvx.Error(ex.Message);
+                throw;
             }
             finally
             {

@@ -106,8 +106,8 @@ namespace FenleFen.Core.Helpers
                 if (!result.Success && unsuccesfulMessage != null)
                     result.Message = unsuccesfulMessage;
 
-                // With maxRetry above zero, failures were already offered as retry prompts inside
-                // the retry loop, so no second dialog is shown here.
+                // With maxRetry above zero, failures were already shown inside the retry loop, so
+                // no second dialog is shown here.
                 if (!result.Success && showError && maxRetry <= 0)
                 {
                     // The indicator is hidden before the dialog so the two do not overlap. The
@@ -241,13 +241,15 @@ namespace FenleFen.Core.Helpers
         {
             var success = false;
             var result = new T();
+            var retries = maxRetry > 0;
             // The loop runs maxRetry + 1 times at most: with maxRetry 2 the call can run up to
             // three times. A successful result ends it early.
             while (!success && maxRetry >= 0)
             {
                 try
                 {
-                    result = await func.Invoke();
+                    // A null result is a failure like any other.
+                    result = await func.Invoke() ?? new T();
                     success = result?.Success ?? false;
                 }
                 catch (Exception ex)
@@ -261,11 +263,12 @@ namespace FenleFen.Core.Helpers
                 if (!result.Success && result.Exception != null && IsTokenExpiredException(result.Exception))
                     return result;
 
-                // The retry prompt appears only while attempts remain and there is a message to
-                // show. If the user does not choose "Probeer opnieuw", the current failed result
-                // is returned without further attempts.
-                if (!success && showError && (maxRetry > 0) && !string.IsNullOrEmpty(result?.Message))
-                    if (!await ShowError(result?.Message, true))
+                // With retries, each failure with a message is shown: with the "Probeer opnieuw"
+                // choice while attempts remain, the last one as a plain error. If the user does
+                // not choose "Probeer opnieuw", the current failed result is returned without
+                // further attempts.
+                if (!success && showError && retries && !string.IsNullOrEmpty(result?.Message))
+                    if (!await ShowError(result?.Message, maxRetry > 0))
                         return result;
 
                 maxRetry = maxRetry - 1;
@@ -278,6 +281,7 @@ namespace FenleFen.Core.Helpers
         {
             var success = false;
             var returnResult = new Result<T>();
+            var retries = maxRetry > 0;
             while (!success && maxRetry >= 0)
             {
                 try
@@ -298,8 +302,8 @@ namespace FenleFen.Core.Helpers
                 if (!returnResult.Success && returnResult.Exception != null && IsTokenExpiredException(returnResult.Exception))
                     return returnResult;
 
-                if (!success && showError && (maxRetry > 0) && !string.IsNullOrEmpty(returnResult?.Message))
-                    if (!await ShowError(returnResult?.Message, true))
+                if (!success && showError && retries && !string.IsNullOrEmpty(returnResult?.Message))
+                    if (!await ShowError(returnResult?.Message, maxRetry > 0))
                         return returnResult;
 
                 maxRetry = maxRetry - 1;

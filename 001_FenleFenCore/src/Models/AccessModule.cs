@@ -23,8 +23,8 @@ namespace FenleFen.Core.Models
 
 		public override bool Equals(object obj)
 		{
-			if (obj != null && obj is AccessModule)
-				return obj.GetHashCode() == GetHashCode();
+			if (obj is AccessModule other)
+				return other.CompanyId == CompanyId && other.ModuleId == ModuleId;
 
 			return false;
 		}

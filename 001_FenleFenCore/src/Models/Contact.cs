@@ -56,10 +56,10 @@ namespace FenleFen.Core.Models
         public static bool operator ==(Contact lhs, Contact rhs) => lhs is null ? rhs is null : lhs.Equals(rhs);
         public static bool operator !=(Contact lhs, Contact rhs) => !(lhs is null ? rhs is null : lhs.Equals(rhs));
         /// <summary>
-        /// Two contacts count as equal when their hashes match, so this must stay in step with
-        /// GetHashCode.
+        /// Two contacts count as equal when the six fields of GetHashCode match, so this must stay
+        /// in step with it.
         /// </summary>
-        public override bool Equals(object obj) => (obj is Contact && obj!=null) && (obj as Contact).GetHashCode() == GetHashCode();
+        public override bool Equals(object obj) => obj is Contact other && (other.Name, other.Email, other.TelephoneNumber, other.MobileNumber, other.Position, other.AvatarData) == (Name, Email, TelephoneNumber, MobileNumber, Position, AvatarData);
 
     }
 }

@@ -106,7 +106,7 @@ namespace FenleFen.Core.Models
 
         public void Delete()
         {
-            if (Value.Length > 0)
+            if (Value?.Length > 0)
             {
                 // Goes through the setter so that notifications and validation run again. An empty
                 // value is left unchanged.
@@ -144,7 +144,7 @@ namespace FenleFen.Core.Models
         /// </summary>
         public bool FieldFilled(int fieldIndex)
         {
-            return _value.Length >= fieldIndex;
+            return (_value?.Length ?? 0) >= fieldIndex;
         }
 
 

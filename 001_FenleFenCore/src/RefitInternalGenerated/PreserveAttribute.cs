@@ -7,7 +7,7 @@ namespace FenleFen.Core.RefitInternalGenerated
     /// Marker attribute the linker recognises by name; the fields are read by the linker from
     /// metadata, never by code, so keep their names and types exactly as they are.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Delegate | AttributeTargets.Enum | AttributeTargets.Event | AttributeTargets.Field | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property | AttributeTargets.Struct)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Delegate | AttributeTargets.Enum | AttributeTargets.Event | AttributeTargets.Field | AttributeTargets.GenericParameter | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Struct, AllowMultiple = false)]
     [ExcludeFromCodeCoverage]
     internal sealed class PreserveAttribute : System.Attribute
     {

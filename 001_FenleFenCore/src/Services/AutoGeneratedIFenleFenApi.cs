@@ -33,14 +33,14 @@ namespace FenleFen.Core.Services
 			this.requestBuilder = requestBuilder;
 		}
 
-		Task<AccessCodeResult> IFenleFenApi.Authenticate(string username, string password, string unique_device_id, string app_identifier)
+		Task<AccessCodeResult> IFenleFenApi.Authenticate(string username, Dictionary<string, string> password, string unique_device_id, string app_identifier)
 		{
 			// Values must be in the interface's parameter order, because Refit binds arguments by
 			// position.
 			var arguments = new object[] { username, password, unique_device_id, app_identifier };
 			// The method name plus this type list selects the interface method. It must change
 			// together with the interface signature, or the request builder finds no match.
-			var func = requestBuilder.BuildRestResultFuncForMethod("Authenticate", new Type[] { typeof(string), typeof(string), typeof(string), typeof(string) });
+			var func = requestBuilder.BuildRestResultFuncForMethod("Authenticate", new Type[] { typeof(string), typeof(Dictionary<string, string>), typeof(string), typeof(string) });
 			return (Task<AccessCodeResult>)func(Client, arguments);
 		}
 

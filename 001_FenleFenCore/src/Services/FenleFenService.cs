@@ -92,7 +92,7 @@ namespace FenleFen.Core.Services
         public Task<Result<AccessCodeResult>> Authenticate(string username, string password)
         {
             Settings.DeviceId = null;
-            return Execution.TryGetResult(() => _api.Authenticate(username, password, Settings.DeviceId, APP_IDENTIFIER), postSuccess: SaveAccessToken);
+            return Execution.TryGetResult(() => _api.Authenticate(username, new Dictionary<string, string> { { "password", password } }, Settings.DeviceId, APP_IDENTIFIER), postSuccess: SaveAccessToken);
         }
 
         public Task<Result<AuthTokenResult>> AuthenticateWithPincode(string pincode)
@@ -139,7 +139,7 @@ namespace FenleFen.Core.Services
         {
             return Execution.TryGetResult(async () =>
             {
-                if (!firstTryCache)
+                if (firstTryCache)
                 {
                     var modules = LocalCacheService.GetAccessModules();
                     if (modules.Any())

@@ -8,8 +8,8 @@ namespace FenleFen.Core.Services
 	[Headers("Accept: application/json")]
 	public interface IFenleFenApi
 	{
-		[Get("/rest.php5?unique_device_id={unique_device_id}&username={username}&app_identifier={app_identifier}&password={password}")]
-		Task<AccessCodeResult> Authenticate(string username, string password, string unique_device_id, string app_identifier);
+		[Post("/rest.php5?unique_device_id={unique_device_id}&username={username}&app_identifier={app_identifier}")]
+		Task<AccessCodeResult> Authenticate(string username, [Body(BodySerializationMethod.UrlEncoded)] Dictionary<string, string> password, string unique_device_id, string app_identifier);
 
 		[Get("/rest.php5?app_identifier={app_identifier}&unique_device_id={unique_device_id}&pincode={pincode}")]
 		Task<AuthTokenResult> AuthenticateWithPincode(string pincode, string unique_device_id, string app_identifier);

@@ -175,7 +175,7 @@ namespace FenleFen.Core.Services
 		/// </summary>
 		public void ClearAllSettings()
 		{
-			Settings.Clear();
+			Helpers.Settings.Clear();
 			Barrel.Current.EmptyAll();
 			Mvx.IoCProvider.Resolve<IBrandService>().SwitchToDefaultBrand();
 			Mvx.IoCProvider.Resolve<FenleFenService>().Clear();

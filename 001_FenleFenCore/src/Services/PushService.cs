@@ -11,7 +11,7 @@ namespace FenleFen.Core.Services
 		/// </summary>
 		public void SetEnabled(bool enabled)
 		{
-			if (Settings.FirebaseInitialized)
+			if (Helpers.Settings.FirebaseInitialized)
 			{
 				if (enabled)
 				{
@@ -22,12 +22,12 @@ namespace FenleFen.Core.Services
 					CrossFirebasePushNotification.Current.UnregisterForPushNotifications();
 				}
 			}
-			Settings.RegisteredForNotifications = enabled;
+			Helpers.Settings.RegisteredForNotifications = enabled;
 		}
 
 		public bool GetEnabled()
 		{
-			return Settings.RegisteredForNotifications;
+			return Helpers.Settings.RegisteredForNotifications;
 		}
 	}
 }

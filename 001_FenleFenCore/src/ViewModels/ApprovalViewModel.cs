@@ -22,9 +22,9 @@ namespace FenleFen.Core.ViewModels
         {
             this.agreementService = agreementService;
 
-            // Pushed collections replace the stored field directly, without the property setter,
-            // so Agreements and the send command are not refreshed by this message.
-            agreementsChangedSubscription = messenger.SubscribeOnMainThread<AgreementsChangedMessage>(a => agreementCollection = a.AgreementCollection);
+            // Pushed collections go through the property setter, so Agreements and the send
+            // command are refreshed by this message.
+            agreementsChangedSubscription = messenger.SubscribeOnMainThread<AgreementsChangedMessage>(a => AgreementCollection = a.AgreementCollection);
             // A cleared message reloads from the service, and only when the reload command can
             // run.
             agreementsClearedSubscription = messenger.SubscribeOnMainThread<AgreementsClearedMessage>(a =>
@@ -109,7 +109,7 @@ namespace FenleFen.Core.ViewModels
             },
             ex =>
             {
-                HandleException(ex);
+                HandleException(ex, Severity.Severe);
                 IsLoading = false;
             },
             () =>

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using FenleFen.Core.Api.Services;
 using FenleFen.Core.Helpers;
@@ -40,7 +41,14 @@ namespace FenleFen.Core.ViewModels
 
         public async void Init()
         {
-            await GetBasicInfo();
+            try
+            {
+                await GetBasicInfo();
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
         }
 
         private async Task GetBasicInfo()
@@ -58,7 +66,9 @@ namespace FenleFen.Core.ViewModels
                     _showAddressMapCommand = new MvxCommand(()  =>
                     {
                         // The two address lines are joined by one space into a single query for
-                        // the maps service. This needs BasicInfo to be loaded first.
+                        // the maps service. Without loaded BasicInfo there is no address to show.
+                        if (basicInfo == null)
+                            return;
                         Mvx.Resolve<IMapsService>().ViewAddress(basicInfo.SubOfficeAddressLine1 + " " + basicInfo.SubOfficeAddressLine2);
                     });
 

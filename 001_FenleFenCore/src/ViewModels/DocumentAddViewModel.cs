@@ -315,6 +315,8 @@ namespace FenleFen.Core.ViewModels
             // The extension follows the chosen option, for example name "scan" with PDF gives
             // "scan.pdf".
             var filenameWithExtension = $"{Filename}.{(optionSelected == "pdf" ? "pdf" : "jpg")}";
+            // The PDF bytes go to the upload alone; the picked image stays for a retry.
+            var uploadBytes = imageBytes;
             try
             {
                 if (optionSelected == "pdf")
@@ -334,10 +336,10 @@ namespace FenleFen.Core.ViewModels
                     }
                     var fileService = Mvx.Resolve<IFileViewer>();
                     //Opens the file and returns in a byte array to upload
-                    imageBytes = fileService.OpenFile(pdfSavePath);
+                    uploadBytes = fileService.OpenFile(pdfSavePath);
                 }
                 //Upload file in dossier
-                await dossierService.UploadFile("files", filenameWithExtension, dossier.CurrentFolderId,  imageBytes, Priority.UserInitiated);
+                await dossierService.UploadFile("files", filenameWithExtension, dossier.CurrentFolderId,  uploadBytes, Priority.UserInitiated);
                 dialogService.Toast(string.Format(UploadOkMessage, filenameWithExtension));
                 // Cleared before closing so the form starts empty if the instance is shown again.
                 Filename = string.Empty;
@@ -347,7 +349,7 @@ namespace FenleFen.Core.ViewModels
             }
             catch (Exception ex)
             {
-                HandleException(ex, Severity.Minor, string.Format(UploadFailedMessage, ex.Message));
+                HandleException(ex, Severity.Severe, string.Format(UploadFailedMessage, ex.Message));
             }
 
             // Reached after success and after a handled failure, so loading always ends.

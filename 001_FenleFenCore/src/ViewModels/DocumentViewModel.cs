@@ -68,11 +68,11 @@ namespace FenleFen.Core.ViewModels
 
 		private async Task LoadDocument(Content dossier)
 		{
-			// IsLoading is set back to false only when the archive sequence completes.
+			// IsLoading is set back to false when the archive sequence completes or fails.
 			IsLoading = true;
 			(await dossierService.GetOnlineArchive(dossier.FolderId, createDossierUrl(dossier), Priority.UserInitiated))
 				.Subscribe(onOnlineArchiveLoaded,
-			ex => { HandleException(ex); },
+			ex => { HandleException(ex); IsLoading = false; },
 			() => { IsLoading = false; });
 		}
 

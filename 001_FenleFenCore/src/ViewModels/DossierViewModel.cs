@@ -112,12 +112,13 @@ namespace FenleFen.Core.ViewModels
         }
 
         /// <summary>
-        /// The await only covers getting the observable, not the data, so callers such as
-        /// ReloadData continue before the dossier arrives.
+        /// Completes once the dossier has arrived or failed, so callers such as ReloadData continue
+        /// after it.
         /// </summary>
         async Task loadDossier(string folderId = null)
         {
             IsLoading = true;
+            var loaded = new TaskCompletionSource<bool>();
 
             (await this.dossierService.GetDossierAsync(folderId, Priority.UserInitiated, SortingMode))
                 .Subscribe(dossier =>
@@ -141,10 +142,13 @@ namespace FenleFen.Core.ViewModels
                     // failed load does not leave the loading state on.
                     IsLoading = false;
                     HandleException(ex, Severity.Minor, overrideMessage: DossierError);
+                    loaded.TrySetResult(false);
                 }, () =>
                 {
                     IsLoading = false;
+                    loaded.TrySetResult(true);
                 });
+            await loaded.Task;
         }
 
         Task doOpenAsync(Models.Dossier.Content item)
@@ -193,9 +197,16 @@ namespace FenleFen.Core.ViewModels
         public async void DownloadAndShare(List<Models.Dossier.Content> selectionObjects)
         {
             // Every selected item is cast to DossierFile, so the list must contain only files. A
-            // folder would make the cast fail.
-            var filePaths = await Mvx.Resolve<IFileManager>().DownloadFiles(selectionObjects.Select<Models.Dossier.Content, DossierFile>(f => f).ToList());
-            Mvx.Resolve<IFileViewer>().ShareFiles(filePaths);
+            // folder would make the cast fail. A failed download is reported and nothing is shared.
+            try
+            {
+                var filePaths = await Mvx.Resolve<IFileManager>().DownloadFiles(selectionObjects.Select<Models.Dossier.Content, DossierFile>(f => f).ToList());
+                Mvx.Resolve<IFileViewer>().ShareFiles(filePaths);
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex, Severity.Severe);
+            }
         }
 
         Task doOpenFolderAsync(Models.Dossier.Content folder)

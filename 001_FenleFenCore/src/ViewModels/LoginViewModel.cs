@@ -115,7 +115,10 @@ namespace FenleFen.Core.ViewModels
 			{
 				await UserDialogs.Instance.AlertAsync(this.InvalidLogin);
 			}
-			IsLoading = false;
+			finally
+			{
+				IsLoading = false;
+			}
 		}
 	}
 }

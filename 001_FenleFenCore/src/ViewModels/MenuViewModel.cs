@@ -107,9 +107,8 @@ namespace FenleFen.Core.ViewModels
             set
             {
                 SetProperty(ref info, value);
-                // A null value clears MenuItems; a non-null value whose ModuleAccess is null
-                // throws here, before the menu is rebuilt.
-                MenuItems.ReplaceWith(value == null ? null : value.ModuleAccess.Select(m => m.ModuleId));
+                // A null value, or one without ModuleAccess, empties MenuItems.
+                MenuItems.ReplaceWith(value?.ModuleAccess?.Select(m => m.ModuleId) ?? Enumerable.Empty<string>());
                 UpdateMenuItems();
             }
         }

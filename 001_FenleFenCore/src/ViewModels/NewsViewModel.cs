@@ -53,7 +53,7 @@ namespace FenleFen.Core.ViewModels
             newsService.GetNewsAsync(Priority.Explicit).Subscribe(result =>
             {
                 RunOnMainThread(() => NewsItems.ReplaceWith(result));
-            });
+            }, ex => HandleException(ex));
 
             // IsLoading is reset right after subscribing, so it never stays true while the request
             // is actually pending.

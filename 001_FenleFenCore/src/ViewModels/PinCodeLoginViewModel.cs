@@ -112,7 +112,7 @@ namespace FenleFen.Core.ViewModels
             try
             {
                 // Only LoginFailedException is shown to the user; other exceptions leave this
-                // method before IsLoading is reset.
+                // method, after IsLoading is reset.
                 await Mvx.Resolve<IAuthenticationService>().ReLogin(pincode);
                 ShowViewModel<DashboardViewModel>();
                 ChangePresentation(new SignInPresentationHint());
@@ -121,9 +121,10 @@ namespace FenleFen.Core.ViewModels
             {
                 await UserDialogs.Instance.AlertAsync(ex.Message, LoginFailedText);
             }
-
-
-            IsLoading = false;
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         public MvxAsyncCommand DecoupleDeviceCommand

@@ -39,8 +39,9 @@ namespace FenleFen.Droid.Activities
 		{
 			InputMethodManager inputMethodManager = (InputMethodManager)GetSystemService(Android.Content.Context.InputMethodService);
 			// The window token of the focused view identifies which input window to close. A null
-			// service is skipped.
-			inputMethodManager?.HideSoftInputFromWindow(CurrentFocus.WindowToken, HideSoftInputFlags.None);
+			// service, or no focused view, is skipped.
+			if (CurrentFocus != null)
+				inputMethodManager?.HideSoftInputFromWindow(CurrentFocus.WindowToken, HideSoftInputFlags.None);
 		}
 	}
 }

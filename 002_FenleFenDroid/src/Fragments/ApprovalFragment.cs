@@ -52,7 +52,7 @@ namespace FenleFen.Droid.Fragments {
         }
 
         public override void OnDetach() {
-            ViewModel.CanExecuteSendAction = handleGoToSendChanged;
+            ViewModel.CanExecuteSendAction = null;
             base.OnDetach();
         }
 

@@ -52,9 +52,9 @@ namespace FenleFen.Droid.Fragments
         /// </summary>
         public bool OnNavigationItemSelected(IMenuItem item)
         {
+            previousMenuItem?.SetChecked(false);
             item.SetCheckable(true);
             item.SetChecked(true);
-            previousMenuItem?.SetChecked(false);
             previousMenuItem = item;
 
             Navigate(item.ItemId);

@@ -83,7 +83,8 @@ namespace FenleFen.Droid.Helpers
         {
             get
             {
-                return _res.DisplayMetrics.HeightPixels - getSoftButtonsBarHeight();
+                // The resource metrics already leave out an on-screen navigation bar.
+                return _res.DisplayMetrics.HeightPixels;
             }
         }
 

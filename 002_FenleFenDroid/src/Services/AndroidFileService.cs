@@ -83,7 +83,7 @@ namespace FenleFen.Droid.Services
                     }
 
                     var intent = new Intent(Intent.ActionView);
-                    // A content URI from FileProvider is only used when the MIME type is known;
+                    // A content URI from FileProvider is used, with the MIME type when it is known;
                     // the authority must match the provider declared as packagename.fileprovider.
                     if (!string.IsNullOrEmpty(mimeType))
                     {
@@ -95,7 +95,8 @@ namespace FenleFen.Droid.Services
                     }
                     else
                     {
-                        intent.SetData(Uri.Parse("file://" + path));
+                        intent.SetData(FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.ApplicationContext.PackageName + ".fileprovider", new Java.IO.File(path)));
+                        intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     }
                     Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivityForResult(intent, 0);
                 }
@@ -148,7 +149,8 @@ namespace FenleFen.Droid.Services
                 // returned as a failed result.
                 var height = (int)Math.Round(((float)width / bmp.Width) * bmp.Height, 0);
                 // For PNG, which is lossless, the quality value 90 has no effect.
-                await Bitmap.CreateScaledBitmap(bmp, width, height, true).CompressAsync(Bitmap.CompressFormat.Png, 90, stream);
+                using var scaled = Bitmap.CreateScaledBitmap(bmp, width, height, true);
+                await scaled.CompressAsync(Bitmap.CompressFormat.Png, 90, stream);
                 stream.Seek(0, SeekOrigin.Begin);
                 return Result<byte[]>.SuccessResult(stream.ToArray());
             });

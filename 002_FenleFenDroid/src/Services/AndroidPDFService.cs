@@ -19,9 +19,10 @@ namespace FenleFen.Droid.Services
         /// </summary>
         public async Task<string> SaveImageAsPdf(IEnumerable<byte[]> imageDatas, string fileName)
         {
+            PdfDocument document = null;
             try
             {
-                var document = new PdfDocument();
+                document = new PdfDocument();
 
                 // InPurgeable only hints that the decoded pixel memory may be reclaimed.
                 var options = new BitmapFactory.Options
@@ -33,7 +34,7 @@ namespace FenleFen.Droid.Services
                 {
                     // DecodeByteArray returns null for data it cannot decode, which leads to an
                     // exception on the next line and so a null result.
-                    var bitmap = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length, options);
+                    using var bitmap = BitmapFactory.DecodeByteArray(imageData, 0, imageData.Length, options);
 
                     // The page number is always 1; each page is sized to the image, so a 1200x1600
                     // photo gives a 1200x1600 page.
@@ -56,8 +57,8 @@ namespace FenleFen.Droid.Services
                 using (var fileStream = new FileStream(path, FileMode.Create))
                 {
                     await document.WriteToAsync(fileStream);
-                    // Closing after the write frees the document; if the write throws, the close
-                    // here does not run.
+                    // Closing after the write frees the document; if anything throws, the catch
+                    // closes it.
                     document.Close();
                 }
 
@@ -65,6 +66,7 @@ namespace FenleFen.Droid.Services
             }
             catch (Exception)
             {
+                document?.Close();
                 return null;
             }
         }

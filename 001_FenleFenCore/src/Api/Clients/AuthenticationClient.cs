@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using FenleFen.Core.Api.Client;
@@ -19,13 +20,14 @@ namespace FenleFen.Core.Api.Clients
 		public Task<AccessCodeResult> AuthenticateWithCredentials(string username, string password, string deviceId)
 		{
 
-			var uri = new UriTemplate("rest.php5{?unique_device_id,username,app_identifier,password}");
+			var uri = new UriTemplate("rest.php5{?unique_device_id,username,app_identifier}");
 			uri.SetParameter("app_identifier", appIdentifier);
 			uri.SetParameter("unique_device_id", deviceId);
 			uri.SetParameter("username", username);
-			uri.SetParameter("password", password);
+			// The password goes in the form body, so it stays out of the URL and its logs.
+			var credentials = new Dictionary<string, string> { { "password", password } };
 			
-		    return this.ExecuteRemoteRequest(async () => await apiClient.GetAsync<AccessCodeResult>(Priority.UserInitiated, uri.Resolve())
+		    return this.ExecuteRemoteRequest(async () => await apiClient.PostAsync<Dictionary<string, string>, AccessCodeResult>(Priority.UserInitiated, uri.Resolve(), credentials)
 		        .ConfigureAwait(false));
 		}
 

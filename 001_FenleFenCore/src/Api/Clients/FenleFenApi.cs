@@ -31,7 +31,7 @@ namespace FenleFen.Core.Api.Clients
 			
 			if (!string.IsNullOrEmpty(stringContent))
 			{
-				stringContent = stringContent.Substring(stringContent.IndexOfAny(new char[] { '{', '[' }));
+				stringContent = stringContent.Substring(System.Math.Max(0, stringContent.IndexOfAny(new char[] { '{', '[' })));
 
 				return JsonConvert.DeserializeObject<T>(stringContent);
 			}

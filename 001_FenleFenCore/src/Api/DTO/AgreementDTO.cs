@@ -363,7 +363,7 @@ namespace FenleFen.Core.Api.DTO
 			}
 		}
 
-		public string Extension => System.IO.Path.GetExtension(this.Filename).ToLower();
+		public string Extension => System.IO.Path.GetExtension(this.Filename)?.ToLower();
 
 		private Dictionary<int, string> periodes;
 

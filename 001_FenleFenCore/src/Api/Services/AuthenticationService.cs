@@ -158,9 +158,8 @@ namespace FenleFen.Core.Api.Services
 			try
 			{
 				var token = await authClient.AuthenticateWithPincode(pincode, await GetDeviceIdAsync()).ConfigureAwait(false);
-				// With the null-conditional, any non-null token passes even if its AuthToken is
-				// empty.
-				if (token != null || !String.IsNullOrEmpty(token?.AuthToken))
+				// Only a token with a non-empty AuthToken passes.
+				if (token != null && !String.IsNullOrEmpty(token.AuthToken))
 				{
 					await SetToken(token);
 					return true;
@@ -232,7 +231,8 @@ namespace FenleFen.Core.Api.Services
 
 		protected async Task<string> GetDeviceIdAsync()
 		{
-			// Any read failure is reported as a missing device id (null).
+			// A missing device id is reported as null; any other read failure is thrown, so a
+			// registered id is never replaced by a new one.
 			var tokenTask = await Task.Run(async () =>
 			{
 				try
@@ -245,7 +245,7 @@ namespace FenleFen.Core.Api.Services
 				}
 				catch (Exception)
 				{
-					return null;
+					throw;
 				}
 			}).ConfigureAwait(false);
 			return tokenTask;

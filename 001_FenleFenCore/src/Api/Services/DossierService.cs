@@ -5,6 +5,7 @@ using Fusillade;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Platform;
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -37,9 +38,9 @@ namespace FenleFen.Core.Api.Services
 
         public async Task<IObservable<Dossier>> GetDossierAsync(string folder, Priority priority = Priority.UserInitiated, DossierSortOrder? sortOrder = null)
         {
-            // Emits the cached dossier first (if any), then the freshly fetched one; the key is
-            // awaited before the observable is built.
-            return cache.GetAndFetchLatest<Dossier>(await getCacheKey(folder), async () =>
+            // Emits the cached dossier first (if any), then the freshly fetched one; the key, per
+            // folder and sort order, is awaited before the observable is built.
+            return cache.GetAndFetchLatest<Dossier>(await getCacheKey($"{folder}.{sortOrder}"), async () =>
             {
                 AuthTokenResult authTokenResult = await authenticationService.GetTokenAsync();
                 return await this.dossierClient.GetDossierFolder(authTokenResult.AuthToken, folder, basicInfo.ActiveCompanyId, priority, sortOrder?.ToString());
@@ -72,9 +73,10 @@ namespace FenleFen.Core.Api.Services
                       folderId,
                       Convert.ToBase64String(contentBytes));
                 IBlobCache c = cache;
-                // Uses the same key format as GetDossierAsync, so the next load of this folder
-                // cannot be served from the stale cache.
-                await c.InvalidateObject<Dossier>(await getCacheKey(folderId));
+                // Uses the same key format as GetDossierAsync, for every sort order, so the next
+                // load of this folder cannot be served from the stale cache.
+                foreach (var sortOrder in Enum.GetNames(typeof(DossierSortOrder)).Append(""))
+                    await c.InvalidateObject<Dossier>(await getCacheKey($"{folderId}.{sortOrder}"));
                 // Published only after a successful upload and invalidation; a failed upload
                 // rethrows before any message is sent.
                 Mvx.Resolve<IMvxMessenger>().Publish(new FolderContentChangedMessage(this, folderId));

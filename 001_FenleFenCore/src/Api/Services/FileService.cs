@@ -22,7 +22,7 @@ namespace FenleFen.Core.Api.Services
 
         public async Task<string> GetDocumentAsStringAsync(string documentUrl, Priority priority = Priority.UserInitiated)
         {
-            var response = await getDocumentResponse(documentUrl).ConfigureAwait(false);
+            using var response = await getDocumentResponse(documentUrl).ConfigureAwait(false);
             return await response.Content.ReadAsStringAsync();
         }
 
@@ -34,7 +34,7 @@ namespace FenleFen.Core.Api.Services
 
         public async Task<FileDownload> GetDocumentBytesAsync(string documentUrl, Priority priority = Priority.UserInitiated)
         {
-            var response = await getDocumentResponse(documentUrl).ConfigureAwait(false);
+            using var response = await getDocumentResponse(documentUrl).ConfigureAwait(false);
             // Content-Disposition names may arrive quoted; stripping every quote turns
             // "report.pdf" with quotes into report.pdf. A null anywhere in the chain gives a null
             // FileName.

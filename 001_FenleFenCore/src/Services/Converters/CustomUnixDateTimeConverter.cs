@@ -50,9 +50,11 @@ namespace FenleFen.Core.Services.Converters
 			}
 
 			var _unixStart = new DateTime(1970, 1, 1);
-			var diff = (DateTime)value - _unixStart;
+			// The read date is local time, so it goes back to UTC first; "no date" (MinValue, as
+			// read from zero) is written as zero again.
+			var diff = (DateTime)value == DateTime.MinValue ? TimeSpan.Zero : ((DateTime)value).ToUniversalTime() - _unixStart;
 
-			// Dates before 1970 cannot be written and throw.
+			// Other dates before 1970 cannot be written and throw.
 			if (diff.TotalSeconds < 0)
 				throw new ArgumentOutOfRangeException();
 

@@ -58,7 +58,7 @@ namespace FenleFen.Core.ViewModels.Main
 
         /// <summary>
         /// The header starts hidden and is shown only when the contact count is not exactly one;
-        /// nothing here sets it back to true.
+        /// a later single contact hides it again.
         /// </summary>
         private bool _hideHeader = true;
         public bool HideHeader
@@ -81,6 +81,7 @@ namespace FenleFen.Core.ViewModels.Main
             // A single contact gets the big name block; several, or none, get small headers each.
             if (allContacts.Count == 1)
             {
+                HideHeader = true;
                 Blocks.AddRange(CreateContactBlocks(allContacts.FirstOrDefault(), true));
             }
             else

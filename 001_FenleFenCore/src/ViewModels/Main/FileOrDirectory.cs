@@ -63,8 +63,8 @@ namespace FenleFen.Core.ViewModels.Main
             get
             {
                 // Writable folders show the upload icon instead of the folder icon.
-                if (IsDirectory) return IsWritable ? FileOrDirectoryIconType.Upload : FileOrDirectoryIconType.Folder;
-                return IsImageType ? FileOrDirectoryIconType.Image : FileOrDirectoryIconType.File;
+                if (IsDirectory) return IsWritable ? FileOrDirectoryIconType.WritableDirectory : FileOrDirectoryIconType.Directory;
+                return IsImageType ? FileOrDirectoryIconType.Image : FileOrDirectoryIconType.Document;
             }
         }
 

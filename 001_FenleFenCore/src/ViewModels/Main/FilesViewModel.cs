@@ -85,7 +85,7 @@ namespace FenleFen.Core.ViewModels.Main
                         // quietly.
                         if (file is null)
                             return;
-                        var data = await file.OpenReadAsync();
+                        using var data = await file.OpenReadAsync();
                         var tempFileResult = await Mvx.IoCProvider.Resolve<Services.IFileService>().SaveFileWithName(data, file.FileName
                         );
                         if (tempFileResult.Success)
@@ -99,7 +99,7 @@ namespace FenleFen.Core.ViewModels.Main
                     var file = await MediaPicker.PickPhotoAsync();
                     if (file is null)
                         return;
-                    var data = await file.OpenReadAsync();
+                    using var data = await file.OpenReadAsync();
                     var tempFileResult = await Mvx.IoCProvider.Resolve<Services.IFileService>().SaveFileWithName(data, file.FileName
                     );
                     if (tempFileResult.Success)
@@ -117,12 +117,14 @@ namespace FenleFen.Core.ViewModels.Main
                     var files = new List<UploadFile>();
                     foreach (var fileResult in fileResults)
                     {
-                        // Content-scheme paths are copied to a local file first; other paths are
-                        // passed on as they are.
+                        // Content-scheme paths are copied to a local file first, read through the
+                        // picker's stream; other paths are passed on as they are.
                         if (fileResult.FullPath.StartsWith("content:")) // temp file
                         {
-                            var data = File.ReadAllBytes(fileResult.FullPath);
-                            var tempFileResult = await Mvx.IoCProvider.Resolve<Services.IFileService>().SaveFile(data, ""
+                            using var stream = await fileResult.OpenReadAsync();
+                            var data = new MemoryStream();
+                            stream.CopyTo(data);
+                            var tempFileResult = await Mvx.IoCProvider.Resolve<Services.IFileService>().SaveFile(data.ToArray(), ""
                             );
                             if (tempFileResult.Success)
                             {

@@ -140,7 +140,10 @@ namespace FenleFen.Core.ViewModels.Main.Actions
             switch (_context.ConfirmationMethod)
             {
                 case ConfirmationMethod.LOCAL_AUTH:
-                    await StartLocalAuth();
+                    // Biometrics are offered when the page first appears; after a rejected code
+                    // the passcode is typed.
+                    if (requestNewSMS) await StartLocalAuth();
+                    else await StartLocalAuthWithPincodeOrSMS();
                     break;
 
                 case ConfirmationMethod.PIN:
@@ -166,6 +169,7 @@ namespace FenleFen.Core.ViewModels.Main.Actions
                 {
                     string pincode = await Settings.GetPincode();
                     await Continue(pincode);
+                    return;
                 }
             }
 

@@ -50,7 +50,7 @@ namespace FenleFen.Core.ViewModels.Main.Files
                 CompanyId = _context.CompanyId,
                 Name = fc.Name,
                 LegalEntity = _context.LegalEntityName,
-                ParentPath = fc.PatentFolders?.Aggregate((i, j) => i + "/" + j)
+                ParentPath = fc.PatentFolders == null ? null : string.Join("/", fc.PatentFolders)
             });
 
             UploadFolders.AddRange(uploadFolders);
@@ -96,9 +96,7 @@ namespace FenleFen.Core.ViewModels.Main.Files
             if (other == null)
                 return base.Equals(obj);
 
-            // Equality compares hash codes, so two folders whose hashes collide would also count
-            // as equal.
-            return other.GetHashCode() == GetHashCode();
+            return other.CompanyId == CompanyId && other.Id == Id;
         }
 
         public override int GetHashCode()

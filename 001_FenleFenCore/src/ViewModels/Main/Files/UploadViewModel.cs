@@ -258,9 +258,8 @@ namespace FenleFen.Core.ViewModels.Main.Files {
             // Execution.TryGetResult.
             if (imagesResult?.Success == true) {
                 // When there is no conversion data, the original files are uploaded. When
-                // conversion did produce data, only the PDFs are uploaded and any non-image files
-                // are dropped.
-                var files = imagesResult?.Data ?? FilesToUpload.ToList();
+                // conversion did produce data, the PDFs are uploaded with the non-image files.
+                var files = imagesResult?.Data?.Concat(FilesToUpload.Where(f => !IsImage(f))).ToList() ?? FilesToUpload.ToList();
                 Result<ApiResult> lastResult = null;
                 foreach (var file in files) {
                     // Each file object is changed in place, so a retry after a failure reuses the

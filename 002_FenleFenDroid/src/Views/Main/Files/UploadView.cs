@@ -106,6 +106,7 @@ namespace FenleFen.Droid.Views.Main.Files
 
             string name = cursor.GetString(nameIndex);
             long size = cursor.GetLong(sizeIndex);
+            cursor.Close();
             return (name, size);
         }
 
