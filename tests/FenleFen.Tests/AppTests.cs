@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using DeviceRunner;
 using PortalServer;
 using Xunit;
@@ -31,6 +32,9 @@ namespace FenleFen.Tests
 			Phone.Type("txtPin", pin);
 			return Phone.Tap("btnSave");
 		}
+
+		/// <summary>Stops the portal from another thread: the stop's continuations must not wait for the phone's main thread.</summary>
+		protected void StopPortal() => Task.Run(Portal.StopAsync).Wait();
 
 		public void Dispose() => Portal.Dispose();
 	}

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading.Tasks;
 using FenleFen.Stubs;
 using Xunit;
 
@@ -83,7 +82,7 @@ namespace FenleFen.Tests
 		{
 			SignIn();
 			Start();
-			Task.Run(Portal.StopAsync).Wait();
+			StopPortal();
 			Phone.Type("txtPin", "12345");
 			Assert.Contains("[btnLogin] Button \"Inloggen\"\n", Phone.Tap("btnLogin"));
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Text.Json.Nodes;
-using System.Threading.Tasks;
 using FenleFen.Stubs;
 using PortalServer;
 using Xunit;
@@ -82,7 +81,7 @@ namespace FenleFen.Tests
 			SignIn();
 			foreach (var stored in Directory.GetFiles(DataFolder, "basicinfo.json", SearchOption.AllDirectories))
 				File.Delete(stored);
-			Task.Run(Portal.StopAsync).Wait();
+			StopPortal();
 
 			Assert.StartsWith("MainActivity: MenuFragment, ContactFragment", Phone.Tap("menu_contact"));
 			Phone.Tap("address");
