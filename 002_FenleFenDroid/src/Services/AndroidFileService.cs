@@ -13,7 +13,6 @@ using System;
 using Android.Content;
 using AndroidX.Core.Content;
 using Android.Webkit;
-using Uri = Android.Net.Uri;
 using Path = System.IO.Path;
 
 namespace FenleFen.Droid.Services
