@@ -84,9 +84,9 @@ namespace FenleFen.Droid.Services
                     var intent = new Intent(Intent.ActionView);
                     // A content URI from FileProvider is used, with the MIME type when it is known;
                     // the authority must match the provider declared as packagename.fileprovider.
+                    var uri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.ApplicationContext.PackageName + ".fileprovider", new Java.IO.File(path));
                     if (!string.IsNullOrEmpty(mimeType))
                     {
-                        var uri = FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.ApplicationContext.PackageName + ".fileprovider", new Java.IO.File(path));
                         intent.SetDataAndType(uri, mimeType);
                         // Lets the receiving app read the content URI without having storage
                         // access itself.
@@ -94,7 +94,7 @@ namespace FenleFen.Droid.Services
                     }
                     else
                     {
-                        intent.SetData(FileProvider.GetUriForFile(Android.App.Application.Context, Android.App.Application.Context.ApplicationContext.PackageName + ".fileprovider", new Java.IO.File(path)));
+                        intent.SetData(uri);
                         intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     }
                     Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivityForResult(intent, 0);
