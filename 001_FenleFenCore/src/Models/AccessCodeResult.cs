@@ -1,4 +1,6 @@
+using FenleFen.Core.Resources;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using FenleFen.Core.Helpers;
 
 namespace FenleFen.Core.Models

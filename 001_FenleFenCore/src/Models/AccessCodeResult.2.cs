@@ -1,7 +1,0 @@
-using FenleFen.Core.Resources;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-
-namespace FenleFen.Core.Models
-{	
-}
