@@ -27,7 +27,7 @@ namespace FenleFen.Core
 			// dispatcher resolves, nothing happens.
 			Mvx.Resolve<IMvxMainThreadDispatcher> ()?.RequestMainThreadAction (async () =>
 			{
-				var localisationService = new MvxLanguageBinder ("FenleFen", "ErrorMessages");
+				var localisationService = new MvxLanguageBinder (Settings.DefaultLocalisationNamespaceKey, "ErrorMessages");
 				await UserDialogs.Instance.AlertAsync (localisationService.GetText ("SessionExpired"));
 				// The sign-out hint runs only after the alert is dismissed, and the pin-code
 				// screen is shown after it.

@@ -14,7 +14,7 @@ namespace FenleFen.Core.Helpers
     /// </summary>
     public class TextProviderBuilder : MvxTextProviderBuilder
     {
-        public TextProviderBuilder() : base("FenleFen", "LanguageResources")
+        public TextProviderBuilder() : base(Core.Settings.DefaultLocalisationNamespaceKey, "LanguageResources")
         {
 
         }
@@ -45,7 +45,7 @@ namespace FenleFen.Core.Helpers
             var viewType = viewModel.GetType();
 
             // Text is looked up by the runtime type name, so a subclass needs its own resource.
-            return localiser.GetText("FenleFen", viewType.Name, name);
+            return localiser.GetText(Core.Settings.DefaultLocalisationNamespaceKey, viewType.Name, name);
         }
     }
 }

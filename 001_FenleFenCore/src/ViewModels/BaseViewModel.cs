@@ -27,12 +27,12 @@ namespace FenleFen.Core.ViewModels
 		/// A new binder is created on each read, keyed by the app name and the concrete view model
 		/// type's name.
 		/// </summary>
-		public IMvxLanguageBinder TextSource => new MvxLanguageBinder("FenleFen", this.GetType().Name);
+		public IMvxLanguageBinder TextSource => new MvxLanguageBinder(Settings.DefaultLocalisationNamespaceKey, this.GetType().Name);
 
 		public string ErrorTitle => this.LocalisedText("error");
 
 		public virtual string Title => string.Empty;
-		public virtual string AppNameTitle => "Dordavia";
+		public virtual string AppNameTitle => Settings.AppName;
 		public bool IsLoading
 		{
 			get { return _isLoading; }

@@ -29,13 +29,13 @@ namespace FenleFen.Core.ViewModels
         /// up texts under their own name.
         /// </summary>
         public IMvxLanguageBinder TextSource =>
-            new MvxLanguageBinder("FenleFen", GetType().Name);
+            new MvxLanguageBinder(Settings.DefaultLocalisationNamespaceKey, GetType().Name);
 
         public string ErrorTitle => this.LocalisedText("error");
 
         public virtual string Title => string.Empty;
 
-        public virtual string AppNameTitle => "Dordavia";
+        public virtual string AppNameTitle => Settings.AppName;
 
         private bool _isLoading;
         public bool IsLoading
@@ -106,13 +106,13 @@ namespace FenleFen.Core.ViewModels
     public abstract class BaseViewModel<TParameter> : MvxViewModel<TParameter>, IBaseViewModel
     {
         public IMvxLanguageBinder TextSource =>
-            new MvxLanguageBinder("FenleFen", GetType().Name);
+            new MvxLanguageBinder(Settings.DefaultLocalisationNamespaceKey, GetType().Name);
 
         public string ErrorTitle => this.LocalisedText("error");
 
         public virtual string Title => string.Empty;
 
-        public virtual string AppNameTitle => "Dordavia";
+        public virtual string AppNameTitle => Settings.AppName;
 
         private bool _isLoading;
         public bool IsLoading

@@ -34,9 +34,9 @@ namespace FenleFen.Core.ViewModels
                 new List<MenuItem>
                 {
                     new MenuItem { Id = "dashboard", Title = Dashboard, Command = new MvxCommand(() => ShowViewModel<DashboardViewModel>()) },
-                    new MenuItem { Id = "news", Title = News, Command= new MvxCommand(()=> ShowViewModel<NewsViewModel>()) },
-                    new MenuItem { Id = "dossierpro", Title = Dossier, Command = new MvxCommand(()=> ShowViewModel<DossierViewModel>()) },
-                    new MenuItem { Id = "eaa", Title = Approve, Command = new MvxCommand(() => ShowViewModel<ApprovalViewModel>()) },
+                    new MenuItem { Id = MenuItem.menu_news, Title = News, Command= new MvxCommand(()=> ShowViewModel<NewsViewModel>()) },
+                    new MenuItem { Id = MenuItem.menu_dossier, Title = Dossier, Command = new MvxCommand(()=> ShowViewModel<DossierViewModel>()) },
+                    new MenuItem { Id = MenuItem.menu_approve, Title = Approve, Command = new MvxCommand(() => ShowViewModel<ApprovalViewModel>()) },
                     new MenuItem { Id = "contact", Title = Contact, Command = new MvxCommand(()=> ShowViewModel<ContactViewModel>()) },
 					// logout
 					new MenuItem { Id = "signout", Title = Signout, Command = new MvxCommand(async () =>
@@ -80,20 +80,20 @@ namespace FenleFen.Core.ViewModels
 	            return;
             }
 
-            if (!m.Contains("dossierpro"))
+            if (!m.Contains(MenuItem.menu_dossier))
             {
                 // Remove with null does nothing, so a missing item needs no check.
-                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == "dossierpro"));
+                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == MenuItem.menu_dossier));
             }
 
-            if (!m.Contains("news"))
+            if (!m.Contains(MenuItem.menu_news))
             {
-                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == "news"));
+                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == MenuItem.menu_news));
             }
 
-            if (!m.Contains("eaa"))
+            if (!m.Contains(MenuItem.menu_approve))
             {
-                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == "eaa"));
+                MenuItemCollection.Remove(MenuItemCollection.FirstOrDefault(i => i.Id == MenuItem.menu_approve));
             }
         }
 

@@ -77,7 +77,7 @@ namespace FenleFen.Core.ViewModels
             {
                 return
                     !IsLoading &&
-                    !string.IsNullOrEmpty(Pincode) && Pincode.Length >= 5 &&
+                    !string.IsNullOrEmpty(Pincode) && Pincode.Length >= COConstants.MinPinCodeLength &&
                     (!IsSmsRequired || !string.IsNullOrEmpty(Smscode)) &&
                     Regex.IsMatch(pincode, "^\\d+$");
             }

@@ -14,7 +14,7 @@ namespace FenleFen.Core.Api.Clients
 
 		public AuthenticationClient(IWebApiClient apiClient, string appIdentifier = null) : base(apiClient)
 		{
-			this.appIdentifier = appIdentifier ?? "fenlefen-app";
+			this.appIdentifier = appIdentifier ?? COConstants.SharedAppIdentifier;
 		}
 
 		public Task<AccessCodeResult> AuthenticateWithCredentials(string username, string password, string deviceId)

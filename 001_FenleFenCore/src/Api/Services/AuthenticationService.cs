@@ -237,7 +237,7 @@ namespace FenleFen.Core.Api.Services
 			{
 				try
 				{
-					return await cache.GetObject<string>("DeviceId");
+					return await cache.GetObject<string>(Settings.DeviceIdCacheKey);
 				}
 				catch (KeyNotFoundException)
 				{
@@ -257,7 +257,7 @@ namespace FenleFen.Core.Api.Services
 			if (String.IsNullOrEmpty(deviceId))
 			{
 				deviceId = Guid.NewGuid().ToString();
-				await cache.InsertObject<string>("DeviceId", deviceId).ToTask().ConfigureAwait(false);
+				await cache.InsertObject<string>(Settings.DeviceIdCacheKey, deviceId).ToTask().ConfigureAwait(false);
 			}
 
 			return deviceId;
@@ -267,7 +267,7 @@ namespace FenleFen.Core.Api.Services
         {
             try
             {
-                return await cache.GetObject<bool>("UseFingerprint").ToTask().ConfigureAwait(false);
+                return await cache.GetObject<bool>(Settings.UseFingerprintKey).ToTask().ConfigureAwait(false);
             }
             catch (KeyNotFoundException)
             {
@@ -277,14 +277,14 @@ namespace FenleFen.Core.Api.Services
 
         public async Task SetUseFingerprintAsync(bool useFingerprint)
         {
-			await cache.InsertObject<bool>("UseFingerprint", useFingerprint).ToTask().ConfigureAwait(false);
+			await cache.InsertObject<bool>(Settings.UseFingerprintKey, useFingerprint).ToTask().ConfigureAwait(false);
         }
 
         public async Task<string> GetPincodeAsync()
         {
             try
             {
-				return await cache.GetObject<string>("PincodeKey").ToTask().ConfigureAwait(false);
+				return await cache.GetObject<string>(Settings.PincodeKey).ToTask().ConfigureAwait(false);
             }
             catch (KeyNotFoundException)
             {
@@ -294,7 +294,7 @@ namespace FenleFen.Core.Api.Services
 
         public async Task SetPincodeAsync(string pincode)
         {
-			await cache.InsertObject<string>("PincodeKey", pincode).ToTask().ConfigureAwait(false);
+			await cache.InsertObject<string>(Settings.PincodeKey, pincode).ToTask().ConfigureAwait(false);
         }
 
         public async Task<bool> AutoLogin()
