@@ -87,11 +87,11 @@ namespace FenleFen.Droid.Fragments
             var visibleMenuItems = ViewModel.MenuItems;
 
             menu.FindItem(Resource.Id.menu_dossier)
-                .SetVisible(visibleMenuItems.Contains("dossierpro"));
+                .SetVisible(visibleMenuItems.Contains(Core.MenuItem.menu_dossier));
             menu.FindItem(Resource.Id.menu_aproval)
-                .SetVisible(visibleMenuItems.Contains("eaa"));
+                .SetVisible(visibleMenuItems.Contains(Core.MenuItem.menu_approve));
             menu.FindItem(Resource.Id.menu_news)
-                .SetVisible(visibleMenuItems.Contains("news"));
+                .SetVisible(visibleMenuItems.Contains(Core.MenuItem.menu_news));
         }
 
         /// <summary>
