@@ -88,12 +88,12 @@ namespace FenleFen.Core
 		/// </summary>
 		public void SetAppStart()
 		{
-			var authSerivice = Mvx.Resolve<IAuthenticationService> ();
+			var authService = Mvx.Resolve<IAuthenticationService> ();
 
-			if (authSerivice.IsLoggedIn ().Result) {
+			if (authService.IsLoggedIn ().Result) {
 				RegisterNavigationServiceAppStart<DashboardViewModel> ();
 			} else {
-				if (authSerivice.CanLoginWithPincode ().Result) {
+				if (authService.CanLoginWithPincode ().Result) {
 					RegisterNavigationServiceAppStart<PinCodeLoginViewModel> ();
 				} else {
 					RegisterNavigationServiceAppStart<LoginViewModel> ();

@@ -14,7 +14,7 @@ namespace FenleFen.Core
 		public const Int32 MinPinCodeLength = 5;
 
 		public const string GoogleSenderID = "<google-sender-id>";
-		public const string NotificationSerivceName = "xabluwelratra";
+		public const string NotificationServiceName = "xabluwelratra";
 
 		public const string SharedAppIdentifier = "fenlefen-app";
 		public const string NotificationHubName = "xabluwelratra";

@@ -17,10 +17,10 @@ namespace FenleFen.Core
 	/// </summary>
 	public class SessionExpirationNavigationHandler : MvxNavigatingObject
     {
-		public void HandleSessionExpiration(HttpResponseMessage respone)
+		public void HandleSessionExpiration(HttpResponseMessage response)
 		{
 			// Any status other than 410 is ignored.
-			if(respone.StatusCode != HttpStatusCode.Gone)
+			if(response.StatusCode != HttpStatusCode.Gone)
 				return;
 
 			// Runs on the main thread because the alert and the navigation touch the UI. If no

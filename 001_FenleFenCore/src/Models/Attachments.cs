@@ -13,14 +13,14 @@ namespace FenleFen.Core.Models
 		{
 			get
 			{
-				var attachement = this.FirstOrDefault(a => a.AttachmentType == Attachment.AttachmentTypeEnum.Render);
+				var attachment = this.FirstOrDefault(a => a.AttachmentType == Attachment.AttachmentTypeEnum.Render);
 
-				if(attachement == null)
+				if(attachment == null)
 				{
-					attachement = this.FirstOrDefault(a => a.AttachmentType == Attachment.AttachmentTypeEnum.Document);	
+					attachment = this.FirstOrDefault(a => a.AttachmentType == Attachment.AttachmentTypeEnum.Document);	
 				}
 
-				return attachement;
+				return attachment;
 			}
 		}
 	}

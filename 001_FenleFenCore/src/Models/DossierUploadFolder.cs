@@ -12,11 +12,8 @@ namespace FenleFen.Core.Models
         public string FolderId { get; set; }
         [JsonProperty("name")]
         public string Name { get; set; }
-        /// <summary>
-        /// The JSON key is "parent_folders". The property name is kept as it stands.
-        /// </summary>
         [JsonProperty("parent_folders")]
-        public List<string> PatentFolders { get; set; }
+        public List<string> ParentFolders { get; set; }
         [JsonProperty("company_id")]
         public int CompanyId { get; set; }
     }

@@ -12,7 +12,7 @@ namespace FenleFen.Core.ViewModels
 	/// </summary>
 	public class ApprovalAnnualReportViewModel : BaseViewModel<Agreement, AnnualReportEstablishedInfo>
 	{
-		Agreement _aggreement;
+		Agreement _agreement;
 
 		DateTime _establishDate;
 		bool _isEstablished;

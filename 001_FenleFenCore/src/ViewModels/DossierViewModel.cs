@@ -61,7 +61,7 @@ namespace FenleFen.Core.ViewModels
             set => SetProperty(ref dossier, value);
         }
 
-        public Models.Dossier.Content DossierThing { get; private set; }
+        public Models.Dossier.Content Folder { get; private set; }
 
         MvxAsyncCommand<Models.Dossier.Content> openItemCommand;
         public MvxAsyncCommand<Models.Dossier.Content> OpenItemCommand => openItemCommand ?? 
@@ -91,7 +91,7 @@ namespace FenleFen.Core.ViewModels
 
         public override void Prepare(Models.Dossier.Content parameter)
         {
-            DossierThing = parameter;
+            Folder = parameter;
         }
 
         public override async Task Initialize()
@@ -105,7 +105,7 @@ namespace FenleFen.Core.ViewModels
 
             // Without a parameter or FolderId the previous folderId is kept, which starts as
             // "root".
-            if (DossierThing?.FolderId != null) folderId = DossierThing.FolderId;
+            if (Folder?.FolderId != null) folderId = Folder.FolderId;
             await this.loadDossier(folderId);
 
             await base.Initialize();

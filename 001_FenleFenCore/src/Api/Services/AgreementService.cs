@@ -23,7 +23,7 @@ namespace FenleFen.Core.Api.Services
 	{
 		private readonly IAuthenticationService authenticationService;
 		private readonly IAgreementClient agreementClient;
-		private readonly IHttpResponseResolver newsHttpResponseResolver;
+		private readonly IHttpResponseResolver httpResponseResolver;
 		private IBlobCache cache;
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace FenleFen.Core.Api.Services
 
             this.authenticationService = authenticationService;
             this.agreementClient = agreementClient;
-            this.newsHttpResponseResolver = new DefaultHttpResponseResolver();
+            this.httpResponseResolver = new DefaultHttpResponseResolver();
 
             // Client can enforce list of local cache.
             this.cache = cache ?? BlobCache.LocalMachine;
@@ -197,12 +197,12 @@ namespace FenleFen.Core.Api.Services
 		{
 			// Only approved annual XBRL reports get adoption fields. A report dated 5 March 2024
 			// yields Month "3", Day "5", Year "2024", with no zero padding.
-			var anualreports = agreements.Where(a => a.ApprovalStatus == AgreementStatus.Approved && a.IsAnnualXBRLReport).Select(a => new { Id = a.Id, EstablishDate = a.EstablishDate, IsEstablished = a.IsEstablished });
+			var annualReports = agreements.Where(a => a.ApprovalStatus == AgreementStatus.Approved && a.IsAnnualXBRLReport).Select(a => new { Id = a.Id, EstablishDate = a.EstablishDate, IsEstablished = a.IsEstablished });
 			// Established is always sent as "1" or "0", even when no date is set.
-			var idValue = anualreports.ToDictionary(a => $"eaa_vastgesteld_{a.Id}", a => a.IsEstablished ? "1" : "0");
-			var monthValue = anualreports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Month", a => a.EstablishDate.Value.Month.ToString());
-			var dayValue = anualreports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Day", a => a.EstablishDate.Value.Day.ToString());
-			var yearValue = anualreports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Year", a => a.EstablishDate.Value.Year.ToString());
+			var idValue = annualReports.ToDictionary(a => $"eaa_vastgesteld_{a.Id}", a => a.IsEstablished ? "1" : "0");
+			var monthValue = annualReports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Month", a => a.EstablishDate.Value.Month.ToString());
+			var dayValue = annualReports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Day", a => a.EstablishDate.Value.Day.ToString());
+			var yearValue = annualReports.Where(a => a.EstablishDate.HasValue).ToDictionary(a => $"vaststelling_{a.Id}_Year", a => a.EstablishDate.Value.Year.ToString());
 
 			// All dictionaries have unique key, so union will always be a unique list
 			return idValue.Union(monthValue).Union(dayValue).Union(yearValue).ToDictionary(a => a.Key, a => a.Value);

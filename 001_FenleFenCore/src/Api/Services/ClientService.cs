@@ -19,7 +19,7 @@ namespace FenleFen.Core.Api.Services
 	{
 		private readonly IAuthenticationService authenticationService;
 		private readonly IClientClient client;
-		private readonly IHttpResponseResolver newsHttpResponseResolver;
+		private readonly IHttpResponseResolver httpResponseResolver;
 		private readonly IBlobCache cache;
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace FenleFen.Core.Api.Services
 			this.authenticationService = authenticationService;
 
 			this.client = clientClient;
-			newsHttpResponseResolver = new DefaultHttpResponseResolver();
+			httpResponseResolver = new DefaultHttpResponseResolver();
 			this.cache = cache ?? BlobCache.LocalMachine;
 		}
 

@@ -50,7 +50,7 @@ namespace FenleFen.Core.ViewModels.Main.Files
                 CompanyId = _context.CompanyId,
                 Name = fc.Name,
                 LegalEntity = _context.LegalEntityName,
-                ParentPath = fc.PatentFolders == null ? null : string.Join("/", fc.PatentFolders)
+                ParentPath = fc.ParentFolders == null ? null : string.Join("/", fc.ParentFolders)
             });
 
             UploadFolders.AddRange(uploadFolders);
