@@ -93,7 +93,6 @@ namespace FenleFen.Core.ViewModels
                 // Metadata and Files are bound to the UI, so they are replaced on the main thread.
                 InvokeOnMainThread(() =>
                 {
-                    PeriodeToStringValueConverter converter = new PeriodeToStringValueConverter();
                     Metadata.ReplaceWith(new[]
                     {
                         new LabelWithValue(Client, Agreement.GeplaatstVoorClient),

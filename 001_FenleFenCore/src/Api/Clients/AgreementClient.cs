@@ -35,12 +35,8 @@ namespace FenleFen.Core.Api.Clients
                 auth_token = authToken
             });
 
-            return ExecuteRemoteRequest(async () =>
-            {
-                var result = await apiClient.GetAsync<AgreementCollectionDTO>(priority, uri.Resolve(), cancellationToken).ConfigureAwait(false);
-
-                return result;
-            });
+            return ExecuteRemoteRequest(async () => await apiClient.GetAsync<AgreementCollectionDTO>(priority, uri.Resolve(), cancellationToken)
+                .ConfigureAwait(false));
         }
 
         /// <summary>

@@ -37,13 +37,8 @@ namespace FenleFen.Core.Api.Clients
                 switch_to_company_id = companyId
             });
 
-            return ExecuteRemoteRequest(async () =>
-            {
-                var result = await apiClient.GetAsync<Dossier>(priority, uri.Resolve(), cancellationToken)
-                    .ConfigureAwait(false);
-
-                return result;
-            });
+            return ExecuteRemoteRequest(async () => await apiClient.GetAsync<Dossier>(priority, uri.Resolve(), cancellationToken)
+                .ConfigureAwait(false));
         }
 
         /// <summary>
@@ -66,13 +61,8 @@ namespace FenleFen.Core.Api.Clients
                 file_url = fileUrl
             });
 
-            return ExecuteRemoteRequest(async () =>
-            {
-                var result = await apiClient.GetAsync<DossierOnlineArchive>(priority, uri.Resolve(), cancellationToken)
-                    .ConfigureAwait(false);
-
-                return result;
-            });
+            return ExecuteRemoteRequest(async () => await apiClient.GetAsync<DossierOnlineArchive>(priority, uri.Resolve(), cancellationToken)
+                .ConfigureAwait(false));
         }
     }
 }

@@ -24,7 +24,7 @@ namespace FenleFen.Core.Api.Clients
 
 			if (typeof(T) == typeof(HttpResponseMessage))
 			{
-				return (T)System.Convert.ChangeType(response, typeof(HttpResponseMessage));
+				return (T)(object)response;
 			}
 
 			var stringContent = await response.Content.ReadAsStringAsync();

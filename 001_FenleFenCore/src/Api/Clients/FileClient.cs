@@ -24,15 +24,10 @@ namespace FenleFen.Core.Api.Clients
                 uri.SetParameter("auth_token", authToken);
             }
 
-            return ExecuteRemoteRequest(async () =>
-            {
-                // Returns the raw response without deserializing, so the caller reads the document
-                // bytes and checks the status itself.
-                var result = await apiClient.GetAsync(priority, uri.Resolve(), cancellationToken)
-                    .ConfigureAwait(false);
-
-                return result;
-            });
+            // Returns the raw response without deserializing, so the caller reads the document bytes
+            // and checks the status itself.
+            return ExecuteRemoteRequest(async () => await apiClient.GetAsync(priority, uri.Resolve(), cancellationToken)
+                .ConfigureAwait(false));
         }
 
         /// <summary>

@@ -233,7 +233,7 @@ namespace FenleFen.Core.Api.Services
 		{
 			// A missing device id is reported as null; any other read failure is thrown, so a
 			// registered id is never replaced by a new one.
-			var tokenTask = await Task.Run(async () =>
+			return await Task.Run(async () =>
 			{
 				try
 				{
@@ -248,7 +248,6 @@ namespace FenleFen.Core.Api.Services
 					throw;
 				}
 			}).ConfigureAwait(false);
-			return tokenTask;
 		}
 
 		protected async Task<string> GetOrCreateDeviceIdAsync()

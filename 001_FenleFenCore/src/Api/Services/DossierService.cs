@@ -72,11 +72,10 @@ namespace FenleFen.Core.Api.Services
                       filename,
                       folderId,
                       Convert.ToBase64String(contentBytes));
-                IBlobCache c = cache;
                 // Uses the same key format as GetDossierAsync, for every sort order, so the next
                 // load of this folder cannot be served from the stale cache.
                 foreach (var sortOrder in Enum.GetNames(typeof(DossierSortOrder)).Append(""))
-                    await c.InvalidateObject<Dossier>(await getCacheKey($"{folderId}.{sortOrder}"));
+                    await cache.InvalidateObject<Dossier>(await getCacheKey($"{folderId}.{sortOrder}"));
                 // Published only after a successful upload and invalidation; a failed upload
                 // rethrows before any message is sent.
                 Mvx.Resolve<IMvxMessenger>().Publish(new FolderContentChangedMessage(this, folderId));

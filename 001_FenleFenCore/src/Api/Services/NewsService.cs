@@ -46,8 +46,7 @@ namespace FenleFen.Core.Api.Services
                         async () =>
                         {
                             var tokenResult = await authenticationService.GetTokenAsync();
-                            var newsArticlesResult = await newsClient.GetArticles(tokenResult.AuthToken, priority);
-                            return newsArticlesResult;
+                            return await newsClient.GetArticles(tokenResult.AuthToken, priority);
                         },
                         (offset) => DateTimeOffset.Now - offset > TimeSpan.FromHours(1));
         }
