@@ -14,7 +14,7 @@ namespace FenleFen.Droid.Fragments
     /// <summary>
     /// Password login, presented inside AuthViewModel's container.
     /// </summary>
-    [MvxFragmentPresentation(typeof(AuthViewModel), 2131361934)]
+    [MvxFragmentPresentation(typeof(AuthViewModel), Resource.Id.content_frame)]
     [Register("fenlefen.droid.fragments.LoginFragment")]
     public class LoginFragment : BaseFragment<LoginViewModel>
     {

@@ -7,7 +7,7 @@ namespace FenleFen.Droid.Fragments
     /// <summary>
     /// Presented inside AuthViewModel's container, alongside the other login fragments.
     /// </summary>
-    [MvxFragmentPresentation(typeof(AuthViewModel), 2131361934)]
+    [MvxFragmentPresentation(typeof(AuthViewModel), Resource.Id.content_frame)]
     [Register("fenlefen.droid.fragments.PinCodeAddFragment")]
     public class PinCodeAddFragment : BaseFragment<PinCodeAddViewModel>
     {

@@ -14,7 +14,7 @@ namespace FenleFen.Droid.Fragments
     /// <summary>
     /// PIN login, presented inside AuthViewModel's container.
     /// </summary>
-    [MvxFragmentPresentation(typeof(AuthViewModel), 2131361934)]
+    [MvxFragmentPresentation(typeof(AuthViewModel), Resource.Id.content_frame)]
     [Android.Runtime.Register("fenlefen.droid.fragments.PinCodeLoginFragment")]
     public class PinCodeLoginFragment : BaseFragment<PinCodeLoginViewModel>
     {
