@@ -60,7 +60,7 @@ namespace FenleFen.Droid.Fragments {
                 // The toggle links the toolbar's home button to the drawer and shows the open and
                 // close strings to accessibility services.
                 _drawerToggle = new MvxActionBarDrawerToggle(Activity, mainActivity.DrawerLayout, _toolbar, Resource.String.menu_open, Resource.String.menu_close);
-                _drawerToggle.DrawerOpened += _drawerToggle_DrawerOpened; ;
+                _drawerToggle.DrawerOpened += _drawerToggle_DrawerOpened;
                 mainActivity.DrawerLayout.SetDrawerListener(_drawerToggle);
 
                 // An empty view model title leaves the current action bar title in place.

@@ -102,15 +102,15 @@ namespace FenleFen.Droid.Helpers
             windowManager.DefaultDisplay.GetMetrics(metrics);
             int realHeight = metrics.HeightPixels;
             windowManager.DefaultDisplay.GetRealMetrics(metrics);
-            int heithtWithSoftBottons = metrics.HeightPixels;
+            int heightWithSoftButtons = metrics.HeightPixels;
             // Equal heights mean there is no on-screen bar, and the result is never negative.
-            if (heithtWithSoftBottons <= realHeight)
+            if (heightWithSoftButtons <= realHeight)
             {
                 return 0;
             }
             else
             {
-                return heithtWithSoftBottons - realHeight;
+                return heightWithSoftButtons - realHeight;
             }
         }
     }

@@ -114,9 +114,6 @@ namespace FenleFen.Droid.Services
         }
 
         /// <summary>
-        /// Scales to the given width, keeps the aspect ratio and always writes PNG.
-        /// </summary>
-        /// <summary>
         /// Offers the stored files to the apps that can receive them.
         /// </summary>
         public override void ShareFiles(System.Collections.Generic.List<string> urls)
@@ -132,6 +129,9 @@ namespace FenleFen.Droid.Services
             Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity.StartActivity(Intent.CreateChooser(intent, "Delen"));
         }
 
+        /// <summary>
+        /// Scales to the given width, keeps the aspect ratio and always writes PNG.
+        /// </summary>
         public override async Task<Result<byte[]>> ResizeImage(byte[] image, int width)
         {
             if (image == null)
@@ -139,7 +139,7 @@ namespace FenleFen.Droid.Services
                 return Result<byte[]>.FailedResult("Image is null");
             }
 
-            var result = await Execution.TryGetResult(async () =>
+            return await Execution.TryGetResult(async () =>
             {
                 using var bmp = await BitmapFactory.DecodeByteArrayAsync(image, 0, image.Length);
                 using var stream = new MemoryStream();
@@ -153,8 +153,6 @@ namespace FenleFen.Droid.Services
                 stream.Seek(0, SeekOrigin.Begin);
                 return Result<byte[]>.SuccessResult(stream.ToArray());
             });
-
-            return result;
         }
 
     }
